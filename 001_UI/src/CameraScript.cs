@@ -34,7 +34,7 @@ public class CameraScript : MonoBehaviour {
 	void Update () {
 
 		// fix position rotation 
-		if(mode==CameraPositioningMode.FixPosRotation){
+		if(mode==CameraPositioningMode.ChunkMiddle){
 			Vector3 gridPos = transform.position;
 			// Centre of the player's 60-unit grid cell, e.g. x = 75 gives floor(1.25)*60+30 = 90.
 			gridPos.x = Mathf.Floor(PlayerScript.current.transform.position.x/60)*60 + 30;

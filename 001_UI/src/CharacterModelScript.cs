@@ -115,7 +115,7 @@ public class CharacterModelScript : MonoBehaviour {
 	/// <summary>
 	/// Needs anim, which stays null until the first Update.
 	/// </summary>
-	public void setAnimation (CharacterAnimation charAnim, bool forceRestart){
+	public void setAnimation (CharacterAnimation charAnim, bool forceRestart = false){
 		currentAnimation = charAnim;
 
 		if(forceRestart){

@@ -257,7 +257,7 @@ public class ChunkedCityScript : MonoBehaviour
                             // checkFieldLevel and Chunk.GetFieldID.
                             int ci = cx * 1000 + cz * 10;
 
-                            if (c.type == ChunkType.Normal) {
+                            if (c.type == ChunkType.Default) {
 
                                 GameObject f1 = Instantiate(fieldPrefabs[c.fieldType1], go.transform);
                                 f1.transform.localPosition = new Vector3(10, 0, 10);

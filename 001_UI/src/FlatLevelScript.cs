@@ -128,7 +128,7 @@ public class FlatLevelScript : MonoBehaviour
                             queststep.GetComponent<ZombieScript>().questID = q.id;
                             queststep.GetComponent<ZombieScript>().level = PlayerProfile.current.playerLevel;
 
-                        } else if (q.type == QuestType.OpenLootBox) {
+                        } else if (q.type == QuestType.FindItem) {
                             GameObject queststep = Instantiate(Prefabs.current.lootbox_quest, spawnCell.transform);
 
                             queststep.transform.localPosition = new Vector3(Random.Range(-2.5f, 2.5f), 0, Random.Range(-2.5f, 2.5f));

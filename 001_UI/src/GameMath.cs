@@ -38,7 +38,7 @@ public static class GameMath
             price = 100;
         } else if (type == GenericItems.Good_Medikit) {
             price = 250;
-        } else if (type == GenericItems.Medikit) {
+        } else if (type == GenericItems.Normal_Medikit) {
             price = 120;
         } else if (type == GenericItems.Compass) {
             price = 175;

@@ -35,7 +35,7 @@ public class GenericItem : InventoryItemBase
     /// </summary>
     public override string GetDescription()
     {
-        if (item == GenericItems.Medikit) return "+50 Health";
+        if (item == GenericItems.Normal_Medikit) return "+50 Health";
         if (item == GenericItems.Good_Medikit) return "+125 Health";
         if (item == GenericItems.Bandage) return "+25 Health";
         if (item == GenericItems.Medicine) return "+15 Health";

@@ -74,15 +74,15 @@ public class GuiScript : MonoBehaviour {
             if (show) {
                 if (weapon.isPistol) {
                     ammo_label.text = PlayerProfile.current.ammo_pistol.ToString();
-                    ammo_image.sprite = itemIcons_Generic[(int)GenericItems.AmmoPistol];
+                    ammo_image.sprite = itemIcons_Generic[(int)GenericItems.Pistol_Ammo];
                 }
                 else if(weapon.isShotgun) {
                     ammo_label.text = PlayerProfile.current.ammo_shotgun.ToString();
-                    ammo_image.sprite = itemIcons_Generic[(int)GenericItems.AmmoShotgun];
+                    ammo_image.sprite = itemIcons_Generic[(int)GenericItems.Shotgun_Shells];
                 }
                 else if(weapon.isRifle) {
                     ammo_label.text = PlayerProfile.current.ammo_rifle.ToString();
-                    ammo_image.sprite = itemIcons_Generic[(int)GenericItems.AmmoRifle];
+                    ammo_image.sprite = itemIcons_Generic[(int)GenericItems.Rifle_Ammo];
                 }
             }
         }
@@ -113,7 +113,7 @@ public class GuiScript : MonoBehaviour {
 
     public Sprite GetItemIcon(InventoryItemBase item) {
         if (item.ItemType == InventoryItemType.Weapon) {
-            WeaponTypes weapon = ((Weapon)item).type;
+            Weapons weapon = ((Weapon)item).type;
             return itemIcons_Weapons[(int)weapon];
         }
         else {

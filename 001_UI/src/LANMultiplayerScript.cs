@@ -442,6 +442,7 @@ public class LANMultiplayerScript : NetworkDiscovery {
             BigEndianStreamWriter writer = new BigEndianStreamWriter(stream);
 
             NetworkScript.current.playerNetworkIndex = playerIndex;
+            NetworkScript.current.networkEnabled = true;
 
             while (clientConnected) {
 

@@ -20,7 +20,7 @@ public class Localizer
                 typeName = "Sturmgewehr";
             else if (wType == Weapons.Baseball_Bat)
                 typeName = "Baseballschläger";
-            else if (wType == Weapons.Billy_Club)
+            else if (wType == Weapons.Batton)
                 typeName = "Knüppel";
             else if (wType == Weapons.Cleaver)
                 typeName = "Hackmesser";
@@ -67,7 +67,7 @@ public class Localizer
             else
                 typeName = "Waffe";
 
-            if (wContidion == WeaponConditions.Broken)
+            if (wContidion == WeaponConditions.Unfeasible)
                 conditionName = "unbrauchbar";
             else if (wContidion == WeaponConditions.Bad)
                 conditionName = "schlecht";
@@ -220,7 +220,7 @@ public class Localizer
                 return "Karte";
             else if (type == GenericItems.Medicine)
                 return "Medizin";
-            else if (type == GenericItems.Medikit)
+            else if (type == GenericItems.Normal_Medikit)
                 return "Verbandskasten";
             else if (type == GenericItems.Picklock)
                 return "Dietrich";

@@ -53,7 +53,7 @@ public class MapScript : MonoBehaviour {
 						foreach (Transform t in im.transform)
 							Object.Destroy (t.gameObject);
 
-						if (c.type == ChunkType.PropertyGrid) {
+						if (c.type == ChunkType.Default) {
 							if (c.fieldType1 == 5) {
 								Image im2 = Object.Instantiate (prefab_SafehouseMarker, im.transform).GetComponent<Image> ();
 								im2.rectTransform.anchorMin = new Vector2 (1f / 6f, 1f / 6f);

@@ -8,7 +8,7 @@ using UnityEngine;
 public static class MasterServer
 {
 	public const string SECRET = "<MASTER_SERVER_SECRET>";
-	public const string HOST = "192.168.0.11";
+	public static readonly string HOST = Environment.GetEnvironmentVariable("MASTER_SERVER_HOST") ?? "192.168.0.11";
 	public const int PORT = 24851;
 
 	private static int _playerID;
@@ -187,7 +187,7 @@ public static class MasterServer
 	public static bool InvitePlayer(int invitedPlayerID, string hostAddress, string roomID){
 		try{
 			MaterServerRequest server = new MaterServerRequest();
-			server.Writer.WriteLine("logout");
+			server.Writer.WriteLine("inviteplayer");
 			server.Writer.WriteLine(PlayerID.ToString());
 			server.Writer.WriteLine(session_key);
 			server.Writer.WriteLine(invitedPlayerID.ToString());
@@ -209,7 +209,7 @@ public static class MasterServer
 		try{
 			OnlineInfo info = new OnlineInfo();
 			MaterServerRequest server = new MaterServerRequest();
-			server.Writer.WriteLine("logout");
+			server.Writer.WriteLine("getonlineinfo");
 			server.Writer.WriteLine(PlayerID.ToString());
 			server.Writer.WriteLine(session_key);
 			server.Writer.WriteLine(playerLevel.ToString());

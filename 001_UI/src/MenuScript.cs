@@ -49,6 +49,7 @@ public class MenuScript : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
+		MasterServer.LoadPrefs ();
 		IAP_RestoreProVersion ();
 		startMainMenu();
 	}

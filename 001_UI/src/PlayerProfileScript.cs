@@ -64,7 +64,7 @@ public class PlayerProfileScript : MonoBehaviour
                         hasLighter = true;
                     if (generic.item == GenericItems.Map)
                         hasMap = true;
-                    if (generic.item == GenericItems.Medikit)
+                    if (generic.item == GenericItems.Normal_Medikit)
                         hasMedikit = true;
                     if (generic.item == GenericItems.Good_Medikit)
                         hasLargeMedikit = true;

@@ -616,7 +616,7 @@ public class ZombieScript : MonoBehaviour
         return (Transform) null;
     }
 
-    public void setAnimation(ZombieAnimation charAnim, bool forceRestart)
+    public void setAnimation(ZombieAnimation charAnim, bool forceRestart = false)
     {
         currentAnimation = charAnim;
         // Default and Soldier use an Animator, and other types use legacy Animation, as chosen in
