@@ -19,6 +19,8 @@ public static class Play
         {
             string dir = Path.Combine(Path.GetTempPath(), "zombiegame-tests", Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
+            PlayerProfile.current = null;
+            PlayerProfileScript.PRO_VERSION = false;
         }
         PlayerPrefs.Reload();
         Engine.LoadScene(scene);
