@@ -2,6 +2,7 @@
 // (MaterServerRequest) writes and reads, keeps accounts, sessions and invitations in memory and
 // listens on 127.0.0.1 only. There is no mail: register prints the activation code on this console.
 // Usage: dotnet run --project stubs/MasterServer [port]   (or MASTER_SERVER_PORT; default 24851)
+// In another process (the tests): MasterServerStandIn.Start(port, console).
 using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;
@@ -23,7 +24,7 @@ class Account
 	public List<string> Invitations = new List<string>();
 }
 
-static class Program
+public static class MasterServerStandIn
 {
 	const string SECRET = "<MASTER_SERVER_SECRET>";
 	static readonly Dictionary<string, int> lineCount = new Dictionary<string, int> {
@@ -33,16 +34,34 @@ static class Program
 	static readonly Dictionary<string, Account> byEmail = new Dictionary<string, Account>(StringComparer.OrdinalIgnoreCase);
 	static readonly Dictionary<int, Account> byId = new Dictionary<int, Account>();
 	static readonly byte[] adImage = MakePng(256, 64); // the client makes a 256x64 texture and sprite of it
+	static readonly HashSet<int> listening = new HashSet<int>();
+	static TextWriter console = Console.Out;
 
 	static void Main(string[] args)
 	{
-		int port = int.Parse(args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("MASTER_SERVER_PORT") ?? "24851");
-		TcpListener listener = new TcpListener(IPAddress.Loopback, port);
-		listener.Start();
-		Console.WriteLine("master server stand-in listening on 127.0.0.1:" + port);
-		while (true) {
-			TcpClient client = listener.AcceptTcpClient();
-			new Thread(() => Serve(client)) { IsBackground = true }.Start();
+		Start(int.Parse(args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("MASTER_SERVER_PORT") ?? "24851"));
+		Thread.Sleep(Timeout.Infinite);
+	}
+
+	/// <summary>Listens on 127.0.0.1:port on a background thread and returns once it listens; a second
+	/// call for a port already listened on only sets the console. The server prints (the activation
+	/// codes too) on console, if given, else on Console.Out.</summary>
+	public static void Start(int port = 24851, TextWriter console = null)
+	{
+		lock (sync) {
+			MasterServerStandIn.console = console ?? Console.Out;
+			if (listening.Contains(port))
+				return;
+			TcpListener listener = new TcpListener(IPAddress.Loopback, port);
+			listener.Start();
+			listening.Add(port);
+			MasterServerStandIn.console.WriteLine("master server stand-in listening on 127.0.0.1:" + port);
+			new Thread(() => {
+				while (true) {
+					TcpClient client = listener.AcceptTcpClient();
+					new Thread(() => Serve(client)) { IsBackground = true }.Start();
+				}
+			}) { IsBackground = true }.Start();
 		}
 	}
 
@@ -94,7 +113,7 @@ static class Program
 				return null;
 			acc = new Account { Email = a[0], Name = a[1], Password = a[2], Code = RandomNumberGenerator.GetInt32(100000, 1000000).ToString() };
 			byEmail[a[0]] = acc;
-			Console.WriteLine("activation code for " + a[0] + ": " + acc.Code);
+			console.WriteLine("activation code for " + a[0] + ": " + acc.Code);
 			return new[] { "OK" };
 		case "activate": // email, code -> id, session key
 			if (!byEmail.TryGetValue(a[0], out acc) || acc.Id != 0 || acc.Code != a[1])
