@@ -25,6 +25,7 @@ public class MasterServerTests
         MasterServerStandIn.Start(MasterServer.PORT, TextWriter.Synchronized(console));
         PlayerProfile.LoadIfRequired();
         if (BackgroundWorker.current == null) new GameObject("BackgroundWorker").AddComponent<BackgroundWorker>();
+        Play.Frames(1); // the scene's Start (the menu loads the prefs) before the test's calls
     }
 
     // Registers and activates a new account with the code from the server's console; returns its email.
