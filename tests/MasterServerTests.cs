@@ -73,7 +73,8 @@ public class MasterServerTests
         Assert.False(MasterServer.Login(email, "wrong", false));
         Assert.False(MasterServer.IsLoggedIn);
         Assert.True(MasterServer.Login(email, "secret1", false));
-        Assert.True(MasterServer.IsLoggedIn);
+        Assert.Equal("127.0.0.1", MasterServer.GetBestCluster());
+        Assert.True(MasterServer.IsLoggedIn); // a call with the session keeps it
         Assert.True(MasterServer.Logout());
         Assert.False(MasterServer.IsLoggedIn);
         Assert.Null(MasterServer.GetBestCluster()); // the session has ended: the server answers ERROR

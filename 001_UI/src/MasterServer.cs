@@ -175,7 +175,6 @@ public static class MasterServer
 				address = server.Reader.ReadLine();
 			}
 			server.Close();
-			isLoggedIn = false;
 			return address;
 		}catch(Exception ex){
 			isLoggedIn = false;
@@ -196,7 +195,6 @@ public static class MasterServer
 			server.Writer.Flush();
 			bool ok = server.Reader.ReadLine() == "OK";
 			server.Close();
-			isLoggedIn = false;
 			return ok;
 		}catch(Exception ex){
 			isLoggedIn = false;
@@ -243,7 +241,6 @@ public static class MasterServer
 				}
 			}
 			server.Close();
-			isLoggedIn = false;
 			return info;
 		}catch(Exception ex){
 			Debug.LogError (ex.Message);
