@@ -74,7 +74,7 @@ namespace UnityEngine
         /// next frame, released (up) on the one after.</summary>
         public static void PressKey(string key)
         {
-            string name = Enum.TryParse(key, true, out KeyCode code) && code != KeyCode.None ? Name(code) : key.ToLowerInvariant();
+            string name = !int.TryParse(key, out _) && Enum.TryParse(key, true, out KeyCode code) && code != KeyCode.None ? Name(code) : key.ToLowerInvariant();
             down.Add(name);
             held.Add(name);
             releaseNext.Add(name);
