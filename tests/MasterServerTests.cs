@@ -18,13 +18,12 @@ public class MasterServerTests
 
     readonly StringWriter console = new StringWriter();
 
-    // A new game run in the menu, with the server up and a background worker.
+    // A new game run in the menu, with the server up.
     void Start()
     {
         Play.Load("MenuScene");
         MasterServerStandIn.Start(MasterServer.PORT, TextWriter.Synchronized(console));
         PlayerProfile.LoadIfRequired();
-        if (BackgroundWorker.current == null) new GameObject("BackgroundWorker").AddComponent<BackgroundWorker>();
         Play.Frames(1); // the scene's Start (the menu loads the prefs) before the test's calls
     }
 
