@@ -69,9 +69,11 @@ namespace Host
                 case "frames":
                     return Math.Max(0, int.Parse(arg) - 1);
                 case "click":
-                    var button = Find<Button>(arg);
+                    // The name is the rest of the line: slots are named like "Item (3)".
+                    string name = line.Trim().Substring(5).Trim();
+                    var button = Find<Button>(name);
                     if (button != null) button.Press();
-                    else GUI.Click(arg);
+                    else GUI.Click(name);
                     return 0;
                 case "type":
                     var field = Find<InputField>(arg);
@@ -122,16 +124,19 @@ namespace Host
             {
                 var p = PlayerProfile.current;
                 var pos = PlayerScript.current.transform.position;
+                var weapon = p.weaponIndex >= 0 ? p.inventory[p.weaponIndex] as Weapon : null;
                 screen.AppendLine(string.Format(CultureInfo.InvariantCulture,
-                    "player {0}: health {1}/{2} stamina {3:0} level {4} xp {5} money {6} at ({7:0.0}, {8:0.0}) level {9}",
-                    p.name, p.health, p.maxHealth, p.stamina, p.playerLevel, p.xp, p.money, pos.x, pos.z, p.worldLevel));
+                    "player {0}: health {1:0}/{2} stamina {3:0} level {4} xp {5} money {6} at ({7:0.0}, {8:0.0}) level {9} weapon {10}",
+                    p.name, p.health, p.maxHealth, p.stamina, p.playerLevel, p.xp, p.money, pos.x, pos.z, p.worldLevel,
+                    weapon != null ? weapon.name : "none"));
             }
             var camera = Camera.main;
             if (camera != null)
                 foreach (var go in Engine.Objects.Where(o => o.activeInHierarchy && o.GetComponent<Collider>() != null))
                 {
-                    var s = camera.WorldToScreenPoint(go.transform.position);
-                    if (s.z > 0 && s.x >= 0 && s.y >= 0 && s.x <= Screen.width && s.y <= Screen.height)
+                    // The collider's middle, within the reach of a click (60).
+                    var s = camera.WorldToScreenPoint(go.transform.TransformPoint(go.GetComponent<Collider>().center));
+                    if (s.z > 0 && s.z <= 60 && s.x >= 0 && s.y >= 0 && s.x <= Screen.width && s.y <= Screen.height)
                         screen.AppendLine(string.Format(CultureInfo.InvariantCulture, "object {0} {1} at ({2:0}, {3:0})", go.tag, go.name, s.x, s.y));
                 }
             return screen.ToString();
@@ -146,6 +151,7 @@ namespace Host
                 else if (c is InputField field) screen.AppendLine("[field " + go.name + ": " + field.text + "]");
                 else if (c is Toggle toggle) screen.AppendLine("[toggle " + go.name + ": " + (toggle.isOn ? "on" : "off") + "]");
                 else if (c is Button button) screen.AppendLine("[button " + go.name + (button.interactable ? "" : " (disabled)") + "]");
+                else if (c is UIUnitFrame_Bar bar) screen.AppendLine("[bar " + go.name + ": " + bar.value + "/" + bar.maxValue + "]");
             }
             foreach (Transform child in go.transform) ShowTree(child.gameObject, screen);
         }

@@ -209,6 +209,10 @@ public class Quest
 
     public string GetDestinationAddress()
     {
+        // The church (666) is no sub-level: its address is that of the church's chunk.
+        if (targetLevel == 666)
+            return MapScript.GetChunkAddress(60, 60);
+
         SubLevel destLevel = GetDestinationLevel();
         
         string address = MapScript.GetChunkAddress(destLevel.cX, destLevel.cZ);

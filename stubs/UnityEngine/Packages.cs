@@ -188,18 +188,15 @@ namespace UnityEngine.UI
     {
         public enum EscapeKeyAction { None, Hide, HideIfFocused, Toggle }
 
-        static readonly List<UIWindow> windows = new List<UIWindow>();
         static UIWindow focused;
 
         public EscapeKeyAction escapeKeyAction = EscapeKeyAction.Hide;
 
+        /// <summary>Every window of the scene, shown or hidden (a hidden window is an inactive object).</summary>
         public static List<UIWindow> GetWindows()
         {
-            windows.RemoveAll(w => !w);
-            return windows.ToList();
+            return Engine.objects.Where(o => o).SelectMany(o => o.GetComponents<UIWindow>()).ToList();
         }
-
-        void Awake() { if (!windows.Contains(this)) windows.Add(this); }
 
         public bool IsOpen { get { return gameObject.activeSelf; } }
 
@@ -207,7 +204,6 @@ namespace UnityEngine.UI
 
         public void Show()
         {
-            if (!windows.Contains(this)) windows.Add(this);
             gameObject.SetActive(true);
             focused = this;
         }
