@@ -284,7 +284,7 @@ namespace Host
             city.cityIndex = new Texture2D(ChunkedCityScript.SIZE, ChunkedCityScript.SIZE) { name = "cityIndex" };
             for (int x = 0; x < ChunkedCityScript.SIZE; x++)
                 for (int z = 0; z < ChunkedCityScript.SIZE; z++)
-                    city.cityIndex.SetPixel(x, z, x < 50 ? Color.red : Color.white);
+                    city.cityIndex.SetPixel(x, z, x < 50 ? Color.red : new Color(0, 0, 0));
 
             city.chunkPrefabs = new GameObject[4];
             for (int i = 0; i < city.chunkPrefabs.Length; i++)
