@@ -165,6 +165,7 @@ namespace Host
             inventory.details_text = Label(inventory.window_details, "Text");
             // ShowDetails relabels this button before it shows the details: it is not in them.
             inventory.details_button_use = Btn(go, "Use", inventory.Click_Details_Equip, "");
+            inventory.details_button_use.SetActive(false);
             Btn(inventory.window_details, "Drop", inventory.Click_Details_Drop);
             Btn(inventory.window_details, "CloseDetails", inventory.Click_Details_Close);
             inventory.window_details.SetActive(false);
@@ -244,10 +245,10 @@ namespace Host
             Btn(go, "Close", trade.Click_Close);
 
             // The slot scripts read the index from the name's second word: "Buy (3)" is slot 3.
-            var buy = Ui("Stock", go);
-            var sell = Ui("Inventory", go);
+            var buy = Ui("BuyList", go);
+            var sell = Ui("SellList", go);
             trade.tab_upgrade_header = Ui("UpgradeTab", go);
-            trade.tab_upgrade_content = Ui("Upgrades", go);
+            trade.tab_upgrade_content = Ui("UpgradeList", go);
             for (int i = 0; i < 24; i++)
             {
                 var b = Btn(buy, "Buy (" + i + ")", null).AddComponent<TradeWindowBuyItemScript>();
