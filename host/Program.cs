@@ -40,7 +40,7 @@ namespace Host
                     if (lines.TryTake(out var line)) waitFrames = Execute(line, Console.Out);
                     else if (lines.IsCompleted) break;
                 }
-                if (waitFrames > 0) waitFrames--;
+                else waitFrames--;
                 Engine.Step();
                 frame++;
                 long due = (long)(frame * 1000 * Time.FrameStep) - clock.ElapsedMilliseconds;
