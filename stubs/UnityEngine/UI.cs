@@ -55,10 +55,19 @@ namespace UnityEngine.UI
     {
         public UnityEvent onClick = new UnityEvent();
 
-        /// <summary>What a user's click does: the listeners run while the button can be pressed.</summary>
+        /// <summary>What a user's click does: the listeners run while the button can be pressed; an
+        /// exception in one is logged and the game goes on, as Unity's event system does.</summary>
         public void Press()
         {
-            if (interactable && isActiveAndEnabled) onClick.Invoke();
+            if (!interactable || !isActiveAndEnabled) return;
+            try
+            {
+                onClick.Invoke();
+            }
+            catch (System.Exception ex)
+            {
+                Debug.LogException(ex);
+            }
         }
     }
 
