@@ -113,9 +113,9 @@ public class InventoryWindowScript : MonoBehaviour {
 				// Quest id 0 marks the story quest; it gets a STORY prefix here and cannot be
 				// dismissed.
 				if (PlayerProfile.current.activeQuests[i].id == 0)
-					quest_buttons[i].GetComponentInChildren<Text>().text = "STORY: " + PlayerProfile.current.activeQuests[i].title + " [" + PlayerProfile.current.activeQuests[i].GetDestinationAddress() + "]";
+					quest_buttons[i].GetComponentInChildren<Text>(true).text = "STORY: " + PlayerProfile.current.activeQuests[i].title + " [" + PlayerProfile.current.activeQuests[i].GetDestinationAddress() + "]";
 				else
-					quest_buttons[i].GetComponentInChildren<Text>().text = PlayerProfile.current.activeQuests[i].title + " [" + PlayerProfile.current.activeQuests[i].GetDestinationAddress() + "]";
+					quest_buttons[i].GetComponentInChildren<Text>(true).text = PlayerProfile.current.activeQuests[i].title + " [" + PlayerProfile.current.activeQuests[i].GetDestinationAddress() + "]";
                 quest_buttons[i].SetActive(true);
             }
             else
@@ -143,7 +143,7 @@ public class InventoryWindowScript : MonoBehaviour {
             details_text.text = wpn.GetDescription();
             // A weapon can only be equipped once the player reaches its minLevel.
             details_button_use.SetActive(wpn.minLevel <= PlayerProfile.current.playerLevel);
-            details_button_use.GetComponentInChildren<Text>().text = Localizer.btn_equip;
+            details_button_use.GetComponentInChildren<Text>(true).text = Localizer.btn_equip;
         }
         else
         {
@@ -155,7 +155,7 @@ public class InventoryWindowScript : MonoBehaviour {
             GenericItems[] used = {GenericItems.Normal_Medikit, GenericItems.Good_Medikit, GenericItems.Bandage, GenericItems.Medicine,
                                       GenericItems.Canned_Food, GenericItems.Tinned_Fish, GenericItems.Pills, GenericItems.Syringe, GenericItems.Water_Bottle,GenericItems.Lemonade};
             details_button_use.SetActive(used.Contains(gen.item));
-            details_button_use.GetComponentInChildren<Text>().text = Localizer.btn_use;
+            details_button_use.GetComponentInChildren<Text>(true).text = Localizer.btn_use;
         }
         window_details.SetActive(true);
     }
@@ -286,7 +286,7 @@ public class InventoryWindowScript : MonoBehaviour {
         {
             if (i < PlayerProfile.current.activeQuests.Count)
             {
-                quest_buttons[i].GetComponentInChildren<Text>().text = PlayerProfile.current.activeQuests[i].title;
+                quest_buttons[i].GetComponentInChildren<Text>(true).text = PlayerProfile.current.activeQuests[i].title;
                 quest_buttons[i].SetActive(true);
             }
             else
