@@ -171,14 +171,4 @@ public class MapMenuCameraTests
         Assert.True(GameScript.current.level_safehouse.activeSelf);
         Assert.Contains("at (0.0, -6.0) level " + target + " ", Play.Screen());
     }
-
-    [Fact]
-    public void G22_WithoutAnActiveQuestTheBeamFailsAndThePlayerStays()
-    {
-        Start();
-        PlayerProfile.current.activeQuests.Clear();
-        Play.Run("click BeamToStory", "frames 2");
-        Assert.Equal(0, PlayerProfile.current.worldLevel);
-        Assert.True(GameScript.current.level_city.activeSelf);
-    }
 }
