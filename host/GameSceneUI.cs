@@ -163,9 +163,7 @@ namespace Host
             inventory.window_details = Ui("Details", go);
             inventory.details_title = Label(inventory.window_details, "Title");
             inventory.details_text = Label(inventory.window_details, "Text");
-            // ShowDetails relabels this button before it shows the details: it is not in them.
-            inventory.details_button_use = Btn(go, "Use", inventory.Click_Details_Equip, "");
-            inventory.details_button_use.SetActive(false);
+            inventory.details_button_use = Btn(inventory.window_details, "Use", inventory.Click_Details_Equip, "");
             Btn(inventory.window_details, "Drop", inventory.Click_Details_Drop);
             Btn(inventory.window_details, "CloseDetails", inventory.Click_Details_Close);
             inventory.window_details.SetActive(false);
