@@ -12,9 +12,11 @@ public static class Play
 {
     static Play() { Program.RegisterScenes(); }
 
-    /// <summary>A new game run: an empty data folder, then the scene.</summary>
+    /// <summary>A new game run: an empty data folder, then the scene. The clock runs (a window left
+    /// open by the last run paused it).</summary>
     public static void Load(string scene, bool freshData = true)
     {
+        Time.timeScale = 1;
         if (freshData)
         {
             string dir = Path.Combine(Path.GetTempPath(), "zombiegame-tests", Guid.NewGuid().ToString("N"));
