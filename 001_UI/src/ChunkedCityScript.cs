@@ -377,9 +377,12 @@ public class Chunk {
         return x * 1000 + z * 10 + fieldIndex;
     }
     /// <summary>
-    /// Returns the ID of the first field with this type, or -1 when none has it.
+    /// Returns the ID of the first field with this type, or -1 when none has it (church and water
+    /// chunks register no sub-levels, so none of their fields has it).
     /// </summary>
     public int GetFieldIDByType(int fieldType) {
+        if (type != ChunkType.Default)
+            return -1;
         if (fieldType1 == fieldType) {
             return GetFieldID(0);
         }
