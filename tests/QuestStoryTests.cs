@@ -9,20 +9,12 @@ using Xunit;
 /// <summary>GameScene as the host builds it: gates (G11), talk (G13), side quests (G14), story (G15).</summary>
 public class QuestStoryTests
 {
-    /// <summary>A first start past the "Find shelter!" alert, without the zombies of the start.</summary>
+    /// <summary>A first start past the "Find shelter!" alert.</summary>
     static void Ready()
     {
         PlayerProfile.current = null;
         Play.Load("GameScene");
         Play.Frames(150);
-        ClearZombies();
-    }
-
-    static void ClearZombies()
-    {
-        foreach (var zombie in GameScript.currentLevelZombies.Values) UnityEngine.Object.Destroy(zombie.gameObject);
-        GameScript.currentLevelZombies.Clear();
-        Play.Frames(1);
     }
 
     static PlayerProfile Profile { get { return PlayerProfile.current; } }
@@ -34,8 +26,7 @@ public class QuestStoryTests
     /// <summary>What the action printed on the console (the ad stand-in logs there).</summary>
     static string Printed(Action action)
     {
-        var old = Console.Out;
-        var log = new StringWriter();
+        var old = Console.Out; var log = new StringWriter();
         Console.SetOut(log);
         try { action(); } finally { Console.SetOut(old); }
         return log.ToString();
@@ -45,7 +36,8 @@ public class QuestStoryTests
     /// walks up to it and loots, talks or goes through the gate.</summary>
     static void Use(Component target, Vector3 from)
     {
-        ClearZombies();
+        foreach (var zombie in GameScript.currentLevelZombies.Values) UnityEngine.Object.Destroy(zombie.gameObject);
+        GameScript.currentLevelZombies.Clear();
         PlayerScript.current.transform.position = from;
         PlayerScript.current.resetTarget();
         var away = Vector3.Scale(from - target.transform.position, new Vector3(1, 0, 1)).normalized;
@@ -69,11 +61,14 @@ public class QuestStoryTests
         var gate = In<LevelGateScript>(City.gameObject).First(g => g.name == "SafeHouseGate");
         int id = gate.levelID;
         var door = LevelGateScript.worldPositionByLevelID(id); // in front of the gate
+        Assert.InRange(gate.transform.Find("GateMarker(Clone)").localScale.x, 0.15f, 0.45f);
+        string saved = Path.Combine(Application.persistentDataPath, "profile_default.xml");
+        File.Delete(saved);
         Assert.DoesNotContain("Advertisement shown", Printed(() => Use(gate, door)));
+        Assert.True(File.Exists(saved));
         Assert.True(SafeHouse.activeSelf && !GameScript.current.level_city.activeSelf);
         Assert.Equal(id, Profile.safeHouse);
         Assert.Contains("at (0.0, -6.0) level " + id + " ", Play.Screen());
-        Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "profile_default.xml")));
 
         // Out at the door, in again: the second visit without PRO shows an ad.
         Use(In<LevelGateScript>(SafeHouse).Single(g => g.name == "Exit"));
@@ -89,6 +84,10 @@ public class QuestStoryTests
         Assert.Contains("(0.0, 0.0, 10.0)", first);
         Assert.Contains(", 80.0)", first);
         Assert.Equal(first, rooms());
+        var lights = GameScript.current.level_subway.GetComponentsInChildren<Light>();
+        bool flickered = false;
+        for (int i = 0; i < 40; i++) { Play.Frames(1); flickered |= lights.Any(l => !l.enabled); }
+        Assert.True(flickered);
 
         // An apartment: rows of rooms around the middle column, the entrance room at (0, 0, 0).
         var cells = Enter(FirstLevel(LevelTypes.Appartment)).GetComponentsInChildren<Transform>()
@@ -98,6 +97,8 @@ public class QuestStoryTests
 
         // The church: level 666, left at its door in chunk (60, 60).
         LevelGateScript.changeLevel(666);
+        Play.Frames(1);
+        Assert.Equal(new Color(1f, 50f / 255f, 40f / 255f), City.worldLight.color);
         Use(In<LevelGateScript>(GameScript.current.level_churchfinal).Single(g => g.name == "Exit"));
         Assert.Contains("at (3630.0, 3651.0) level 0 ", Play.Screen());
     }
