@@ -30,6 +30,7 @@ public class LANMultiplayerScript : NetworkDiscovery {
     public static bool IsMultiplayer = false;
     public static int SharedXP = 0;
 
+    private TcpListener listener;
     private bool requireMultiplayerEnd = false;
     private bool serverListening = false;
     private bool clientConnected = false;
@@ -59,6 +60,8 @@ public class LANMultiplayerScript : NetworkDiscovery {
 
         foreach (NetworkPlayerData data in NetworkScript.current.playerData)
             data.enabled = false;
+        foreach (NetworkPlayerScript player in NetworkScript.current.networkPlayers)
+            player.gameObject.SetActive(false);
     }
 
     public override void OnReceivedBroadcast(string fromAddress, string data) {
@@ -70,7 +73,7 @@ public class LANMultiplayerScript : NetworkDiscovery {
             GameObject go = Instantiate(list_item_prefab, list_availableSessions.transform);
             go.transform.Find("PlayerName").GetComponent<Text>().text = data;
 
-            go.GetComponentInChildren<Button>().onClick.AddListener(() => {
+            go.GetComponentInChildren<Button>(true).onClick.AddListener(() => {
                 JoinMultiplayer(fromAddress.Split(':').Last());
             });
 
@@ -115,11 +118,9 @@ public class LANMultiplayerScript : NetworkDiscovery {
             GuiScript.current.ShowAlert(Localizer.label_connectionlost);
         }
         if(SharedXP > lastSharedXP) {
-            if(lastSharedXP != 0) {
-                int xpGains = SharedXP - lastSharedXP;
-                if(PlayerProfile.current.AddXP(xpGains)) {
-                    GuiScript.current.ShowAlert("LEVEL UP!");
-                }
+            int xpGains = SharedXP - lastSharedXP;
+            if(PlayerProfile.current.AddXP(xpGains)) {
+                GuiScript.current.ShowAlert("LEVEL UP!");
             }
             lastSharedXP = SharedXP;
         }
@@ -153,6 +154,7 @@ public class LANMultiplayerScript : NetworkDiscovery {
         GuiScript.current.audio_click.Play();
 
         serverListening = false;
+        if (listener != null) listener.Stop();
 
         try { StopBroadcast(); } catch { }
         OnMultiplayerEnd();
@@ -160,7 +162,7 @@ public class LANMultiplayerScript : NetworkDiscovery {
 
     void serverThread() {
 
-        TcpListener listener = new TcpListener(new IPEndPoint(IPAddress.Any, PORT));
+        listener = new TcpListener(new IPEndPoint(IPAddress.Any, PORT));
         listener.Server.ReceiveTimeout = 2000;
         listener.Server.SendTimeout = 2000;
         listener.Start();
@@ -368,6 +370,7 @@ public class LANMultiplayerScript : NetworkDiscovery {
         }
         catch(Exception e) {
             NetworkScript.current.playerData[playerIndex].enabled = false;
+            NetworkScript.current.UpdateRequired();
             clientsConnected[index] = false;
             Debug.LogError(e.Message);
         }
@@ -594,5 +597,6 @@ public class LANMultiplayerScript : NetworkDiscovery {
     void OnDestroy() { 
         clientConnected = false;
         serverListening = false;
+        if (listener != null) listener.Stop();
     }
 }

@@ -12,11 +12,14 @@ using UnityEngine.Events;
 
 namespace UnityEngine.Networking
 {
-    /// <summary>While a server, sends broadcastData to 127.0.0.1 on broadcastPort every
-    /// broadcastInterval ms; while a client, hands each message with its key to
-    /// OnReceivedBroadcast on the main thread. Nothing leaves this machine.</summary>
+    /// <summary>While a server, broadcasts broadcastData on the loopback network (127.255.255.255)
+    /// on broadcastPort every broadcastInterval ms; while a client, hands each message with its
+    /// key to OnReceivedBroadcast on the main thread. As on a LAN, every listening game on this
+    /// machine gets each message. Nothing leaves this machine.</summary>
     public class NetworkDiscovery : MonoBehaviour
     {
+        static readonly IPAddress LoopbackBroadcast = IPAddress.Parse("127.255.255.255");
+
         public int broadcastPort = 47777;
         public int broadcastKey = 2222;
         public int broadcastVersion = 1;
@@ -43,7 +46,7 @@ namespace UnityEngine.Networking
             {
                 socket = new UdpClient();
                 socket.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
-                socket.Client.Bind(new IPEndPoint(IPAddress.Loopback, broadcastPort));
+                socket.Client.Bind(new IPEndPoint(LoopbackBroadcast, broadcastPort));
             }
             catch (SocketException ex)
             {
@@ -78,9 +81,9 @@ namespace UnityEngine.Networking
         {
             if (running) return false;
             isServer = true;
-            var udp = new UdpClient();
+            var udp = new UdpClient { EnableBroadcast = true };
             byte[] message = Encoding.UTF8.GetBytes(broadcastKey + "|" + broadcastVersion + "|" + broadcastSubVersion + "|" + broadcastData);
-            var target = new IPEndPoint(IPAddress.Loopback, broadcastPort);
+            var target = new IPEndPoint(LoopbackBroadcast, broadcastPort);
             socket = udp;
             sender = new Timer(_ => { try { udp.Send(message, message.Length, target); } catch (Exception) { } }, null, 0, broadcastInterval);
             return true;
