@@ -10,8 +10,12 @@ using Xunit;
 
 /// <summary>G19: the multiplayer window, and LAN play between this game and a second one on this
 /// machine: the host program in a child process (the engine stand-in holds one game a process).</summary>
-public class LanTests
+public class LanTests : IDisposable
 {
+    /// <summary>The game's time scale outlives a scene (an open window or an alert stops the
+    /// time): the next test starts at normal time, as a new run of the game does.</summary>
+    public void Dispose() { Time.timeScale = 1; }
+
     /// <summary>Runs our game at its real pace until the condition holds (at most 20 s).</summary>
     static bool Until(Func<bool> done, int seconds = 20)
     {
