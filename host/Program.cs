@@ -112,7 +112,7 @@ namespace Host
                 .Select(o => o.GetComponent<T>()).FirstOrDefault(c => c != null);
         }
 
-        /// <summary>The screen as text: the active UI, the OnGUI buttons, the player's state and
+        /// <summary>The screen as text: the active UI and flying texts, the OnGUI buttons, the player's state and
         /// the objects with a collider that the camera sees.</summary>
         public static string Show()
         {
@@ -152,6 +152,7 @@ namespace Host
                 else if (c is Toggle toggle) screen.AppendLine("[toggle " + go.name + ": " + (toggle.isOn ? "on" : "off") + "]");
                 else if (c is Button button) screen.AppendLine("[button " + go.name + (button.interactable ? "" : " (disabled)") + "]");
                 else if (c is UIUnitFrame_Bar bar) screen.AppendLine("[bar " + go.name + ": " + bar.value + "/" + bar.maxValue + "]");
+                else if (c is TextMesh mesh && mesh.text.Length > 0) screen.AppendLine("text \"" + mesh.text + "\" (flying)");
             }
             foreach (Transform child in go.transform) ShowTree(child.gameObject, screen);
         }

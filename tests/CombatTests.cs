@@ -1,0 +1,184 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>GameScene as the host builds it: zombies (G4), the fight (G5), loot boxes (G6), death
+/// and respawn (G7) and the HUD (G8).</summary>
+public class CombatTests
+{
+    static Vector3 PlayerPosition { get { return PlayerScript.current.transform.position; } }
+
+    /// <summary>A first start with today's gift taken, past the "Find shelter!" alert, without the
+    /// zombies that spawned at random around the start; the random sequence from then on is fixed.</summary>
+    static void ReadyToFight()
+    {
+        GameScript.currentLevelZombies.Clear();
+        Play.Load("GameScene");
+        PlayerPrefs.SetString("LAST_DATE", DateTime.Now.Date.Ticks.ToString());
+        Play.Frames(150);
+        foreach (var zombie in GameScript.currentLevelZombies.Values) UnityEngine.Object.Destroy(zombie.gameObject);
+        GameScript.currentLevelZombies.Clear();
+        Play.Frames(1);
+        UnityEngine.Random.InitState(7);
+    }
+
+    static void ClickAt(Vector3 world)
+    {
+        var s = Camera.main.WorldToScreenPoint(world);
+        Play.Run(FormattableString.Invariant($"mouse {s.x} {s.y}"));
+    }
+
+    /// <summary>A zombie as a spawner makes it, that far north of the player.</summary>
+    static ZombieScript Zombie(ZombieTypes type, float distance, int level = 1)
+    {
+        var go = UnityEngine.Object.Instantiate(Prefabs.current.zombies[ZombieSpawnerScript.GetPrefabIndexByType(type)]);
+        go.transform.position = PlayerPosition + new Vector3(0, 0, distance);
+        go.transform.rotation = Quaternion.Euler(0, 180, 0);
+        var zombie = go.GetComponent<ZombieScript>();
+        zombie.level = level;
+        return zombie;
+    }
+
+    /// <summary>Runs the frames; returns the names of the objects and flying texts that showed.</summary>
+    static HashSet<string> Watch(int frames)
+    {
+        var seen = new HashSet<string>();
+        for (int i = 0; i < frames; i++)
+        {
+            Play.Frames(1);
+            foreach (var go in Engine.Objects)
+            {
+                seen.Add(go.name);
+                var text = go.GetComponent<TextMesh>();
+                if (text != null) seen.Add(text.text);
+            }
+        }
+        return seen;
+    }
+
+    static void Equip(Weapon weapon)
+    {
+        PlayerProfile.current.inventory[1] = weapon;
+        PlayerProfile.current.weaponIndex = 1;
+    }
+
+    static Weapon Handgun(int critical)
+    {
+        return new Weapon { name = "Handgun", type = Weapons.Handgun, minDamage = 5, maxDamage = 5, chance_Critical = critical };
+    }
+
+    [Fact]
+    public void G4_SpawnersSpawnNearThePlayerAndEachTypeAttacksItsWay()
+    {
+        GameScript.currentLevelZombies.Clear();
+        Play.Load("GameScene");
+        Play.Frames(2);
+        // Level 1: only normal zombies, level 1 to 3; the spawners within 45 rolled once and are gone.
+        var zombies = GameScript.currentLevelZombies.Values.ToList();
+        Assert.NotEmpty(zombies);
+        Assert.All(zombies, z => Assert.Equal(ZombieTypes.Default, z.type));
+        Assert.All(zombies, z => Assert.InRange(z.level, 1, 3));
+        Assert.DoesNotContain(Engine.Objects.Select(o => o.GetComponent<ZombieSpawnerScript>()).Where(s => s != null),
+            s => Vector3.Distance(s.transform.position, PlayerPosition) < 45);
+
+        // Chunk (25, 30) is one of the story's soldier chunks: its spawners make soldiers only.
+        PlayerScript.current.transform.position = new Vector3(25 * 60 + 30, 0, 30 * 60 + 30);
+        Play.Frames(2);
+        var soldiers = GameScript.currentLevelZombies.Values.Where(z => Vector3.Distance(z.transform.position, PlayerPosition) < 30).ToList();
+        Assert.NotEmpty(soldiers);
+        Assert.All(soldiers, z => Assert.Equal(ZombieTypes.Soldier, z.type));
+
+        ReadyToFight();
+        var attacks = new Dictionary<ZombieTypes, string>
+        {
+            [ZombieTypes.Default] = "PlayerHitSplash(Clone)",
+            [ZombieTypes.Clown] = "ElectroShock(Clone)",
+            [ZombieTypes.Athlete] = "Ball(Clone)",
+            [ZombieTypes.Chainsaw] = "PlayerHitSplash(Clone)",
+            [ZombieTypes.Pharao] = "PharaoBurst(Clone)",
+            [ZombieTypes.Soldier] = "GunBurst(Clone)",
+        };
+        foreach (var attack in attacks)
+        {
+            var zombie = Zombie(attack.Key, 6);
+            var seen = Watch(150);
+            Assert.Same(PlayerScript.current, zombie.getTargetPlayer());
+            Assert.True(seen.Contains(attack.Value), attack.Key + " " + (zombie.transform.position - PlayerPosition) + " " + string.Join(",", seen.Where(n => n.Contains("Clone"))));
+            Assert.Contains("PlayerHitSplash(Clone)", seen);
+            UnityEngine.Object.Destroy(zombie.gameObject);
+            PlayerProfile.current.health = 100;
+        }
+    }
+
+    static Vector3 Middle(ZombieScript zombie) { return zombie.transform.position + Vector3.up; }
+
+    [Fact]
+    public void G5_ClickingAZombieChasesAndBeatsItAndTheKillGivesXPAndALevel()
+    {
+        ReadyToFight();
+        PlayerProfile.current.xp = 64; // one short of level 2
+        int skills = PlayerProfile.current.availableSkills;
+        var zombie = Zombie(ZombieTypes.Default, 5);
+        ClickAt(Middle(zombie));
+        Assert.Contains("[bar EnemyHealthBar: 25/25]", Play.Screen());
+        var seen = Watch(60);
+        Assert.True(zombie.isDead());
+        Assert.True(Vector3.Distance(zombie.transform.position, PlayerPosition) <= 1.2f);
+        Assert.Contains(seen, t => t.StartsWith("-"));
+        Assert.Equal(65, PlayerProfile.current.xp);
+        Assert.Equal(2, PlayerProfile.current.playerLevel);
+        Assert.Equal(skills + 1, PlayerProfile.current.availableSkills);
+        string screen = Play.Screen();
+        Assert.Contains("\"LEVEL UP!\"", screen);
+        Assert.DoesNotContain("EnemyHealthBar", screen);
+        Assert.False(GameScript.currentLevelZombies.ContainsValue(zombie));
+    }
+
+    [Fact]
+    public void G5_AGunShootsFromSevenAndACriticalKills()
+    {
+        ReadyToFight();
+        Equip(Handgun(100));
+        PlayerProfile.current.ammo_pistol = 10;
+        var zombie = Zombie(ZombieTypes.Default, 12, level: 3);
+        zombie.transform.rotation = Quaternion.identity; // looking away: it does not notice the player
+        ClickAt(Middle(zombie));
+        var seen = new HashSet<string>();
+        for (int i = 0; i < 60 && !zombie.isDead(); i++) seen.UnionWith(Watch(1));
+        Assert.True(zombie.isDead());
+        Assert.InRange(Vector3.Distance(zombie.transform.position, PlayerPosition), 6.5f, 7f);
+        Assert.Contains("critical", Watch(1));
+        Assert.Equal(9, PlayerProfile.current.ammo_pistol);
+        Assert.Contains("\"9\"", Play.Screen()); // the HUD's ammo count
+    }
+
+    [Fact]
+    public void G5_AGunWithoutAmmoOrWithACarInTheWayDoesNotShoot()
+    {
+        ReadyToFight();
+        Equip(Handgun(0));
+        PlayerProfile.current.ammo_pistol = 0;
+        var zombie = Zombie(ZombieTypes.Default, 12, level: 3);
+        zombie.transform.rotation = Quaternion.identity;
+        ClickAt(Middle(zombie));
+        Play.Frames(60);
+        Assert.Equal(75, zombie.health);
+        Assert.InRange(Vector3.Distance(zombie.transform.position, PlayerPosition), 6.5f, 7f);
+        UnityEngine.Object.Destroy(zombie.gameObject);
+
+        // Chunk (49, 49) has a car at (2967, 2967), next to the start: a zombie behind it, in range.
+        PlayerProfile.current.ammo_pistol = 10;
+        PlayerScript.current.transform.position = new Vector3(2969.5f, 0, 2969.5f);
+        zombie = Zombie(ZombieTypes.Default, 0, level: 3);
+        zombie.transform.position = new Vector3(2965, 0, 2965);
+        zombie.transform.rotation = Quaternion.Euler(0, 225, 0);
+        ClickAt(Middle(zombie));
+        Assert.Same(zombie, PlayerScript.current.getTargetZombie());
+        Play.Frames(60);
+        Assert.True(Vector3.Distance(zombie.transform.position, PlayerPosition) < 7);
+        Assert.Equal(75, zombie.health);
+        Assert.Equal(10, PlayerProfile.current.ammo_pistol);
+    }
+}
