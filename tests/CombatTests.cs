@@ -181,4 +181,124 @@ public class CombatTests
         Assert.Equal(75, zombie.health);
         Assert.Equal(10, PlayerProfile.current.ammo_pistol);
     }
+
+    /// <summary>The nearest box of the chunks around the start, with the player put 4 north of it
+    /// (the way from the start passes a car).</summary>
+    static LootBoxScript NearestBox()
+    {
+        var box = Engine.Objects.Select(o => o.GetComponent<LootBoxScript>())
+            .Where(b => b != null && b.tag == "LootBox" && !(b is LevelGateScript) && !b.isLooted)
+            .OrderBy(b => Vector3.Distance(b.transform.position, PlayerPosition)).First();
+        PlayerScript.current.transform.position = box.transform.position + new Vector3(0, 0, 4);
+        return box;
+    }
+
+    static void ClickBox(LootBoxScript box)
+    {
+        ClickAt(box.transform.TransformPoint(box.GetComponent<SphereCollider>().center));
+        Assert.Equal(box.transform.position, PlayerScript.current.getTargetPosition());
+    }
+
+    [Fact]
+    public void G6_ClickingABoxWalksThereAndOpensIt()
+    {
+        ReadyToFight();
+        var box = NearestBox();
+        ClickBox(box);
+        long money = PlayerProfile.current.money;
+        var seen = Watch(90);
+        Assert.True(box.isLooted, box.transform.position + " " + PlayerPosition + " " + PlayerScript.current.getTargetPosition());
+        Assert.False(box.GetComponent<SphereCollider>().enabled);
+        Assert.True(Vector3.Distance(box.transform.position, PlayerPosition) <= 1.2f);
+        Assert.Contains(seen, t => t == "+ " + (PlayerProfile.current.money - money) + " $");
+    }
+
+    [Fact]
+    public void G6_AFullInventoryTakesNothingFromABox()
+    {
+        ReadyToFight();
+        for (int i = 0; i < PlayerProfile.current.inventory.Length; i++)
+            if (PlayerProfile.current.inventory[i] == null) PlayerProfile.current.inventory[i] = new GenericItem { item = GenericItems.Letter };
+        var inventory = PlayerProfile.current.inventory.ToArray();
+        var box = NearestBox();
+        ClickBox(box);
+        var seen = new HashSet<string>();
+        // A random sequence, fixed up to the box's opening, in which it rolls a weapon or an item.
+        for (int i = 0; i < 90 && !box.isLooted; i++)
+        {
+            UnityEngine.Random.InitState(14);
+            seen.UnionWith(Watch(1));
+        }
+        seen.UnionWith(Watch(2));
+        Assert.True(box.isLooted);
+        Assert.Contains("INVENTORY FULL!", seen);
+        Assert.Equal(inventory, PlayerProfile.current.inventory);
+    }
+
+    [Fact]
+    public void G7_DeadPanelThenRespawnForATenthOfTheMoneyInTheCityOrTheSafehouse()
+    {
+        ReadyToFight();
+        PlayerProfile.current.money = 1000;
+        PlayerScript.current.transform.position += new Vector3(5, 0, 0);
+        PlayerScript.current.hit(150, false); // a zombie's blow
+        Play.Frames(1);
+        Assert.Contains("\"You are dead.\"", Play.Screen());
+        Play.Run("click Respawn", "frames 2");
+        string screen = Play.Screen();
+        Assert.DoesNotContain("You are dead.", screen);
+        Assert.Contains("\"-100 $\"", screen);
+        Assert.Contains("health 100/100", screen);
+        Assert.Contains("money 900 at (2970.0, 2950.0) level 0", screen);
+
+        // Once a safehouse was entered, the respawn puts the player there.
+        Play.Run("click BeamToStory");
+        int safehouse = PlayerProfile.current.safeHouse;
+        Assert.True(safehouse > 0);
+        PlayerScript.current.hit(150, false);
+        Play.Run("frames 2", "click Respawn", "frames 2");
+        Assert.True(GameScript.current.level_safehouse.activeSelf);
+        Assert.Contains("money 810 at (0.0, -6.0) level " + safehouse, Play.Screen());
+    }
+
+    [Fact]
+    public void G8_HudShowsBarsAmmoAndTheQuickUseButtonsOfTheItemsOwned()
+    {
+        ReadyToFight();
+        var p = PlayerProfile.current;
+        foreach (var item in new[] { GenericItems.Normal_Medikit, GenericItems.Good_Medikit, GenericItems.Water_Bottle,
+            GenericItems.Lemonade, GenericItems.Compass, GenericItems.Flashlight, GenericItems.Pocket_Lighter })
+            p.AddInventoryItem(new GenericItem { item = item });
+        Equip(Handgun(0));
+        p.ammo_pistol = 42;
+        p.health = 10;
+        p.stamina = 10;
+        Play.Frames(1);
+        string screen = Play.Screen();
+        foreach (var shown in new[] { "[bar HealthBar: 10/100]", "[bar StaminaBar: 10/100]", "\"42\"", "[button Map]", "[button HealStrong]", "[button Lemonade]" })
+            Assert.Contains(shown, screen);
+        Assert.DoesNotContain("[button Heal]", screen);
+        Assert.DoesNotContain("[button Water]", screen);
+        Assert.True(GameScript.current.hud_compass.activeSelf);
+        Assert.True(PlayerScript.current.flashlight.activeSelf);
+        Assert.False(PlayerScript.current.lighter.activeSelf);
+
+        // The strong one first, then the plain one; lemonade first, then water.
+        Play.Run("click HealStrong", "click Lemonade");
+        Assert.Equal(100, p.health);
+        Assert.InRange(p.stamina, 60, 61); // and it comes back resting
+        p.health = 10;
+        Play.Run("click Heal", "click Water");
+        screen = Play.Screen();
+        Assert.InRange(p.health, 60, 61);
+        Assert.InRange(p.stamina, 85, 87);
+        foreach (var hidden in new[] { "[button Heal", "[button Water]", "[button Lemonade]" })
+            Assert.DoesNotContain(hidden, screen);
+        Assert.DoesNotContain(p.inventory, i => i is GenericItem g && g.item <= GenericItems.Good_Medikit);
+
+        // Without the flashlight the lighter burns.
+        p.ConsumeItem(GenericItems.Flashlight);
+        Play.Frames(2);
+        Assert.True(PlayerScript.current.lighter.activeSelf);
+    }
 }
