@@ -30,6 +30,8 @@ public class CombatTests
         Play.Run(FormattableString.Invariant($"mouse {s.x} {s.y}"));
     }
 
+    static Vector3 Middle(ZombieScript zombie) { return zombie.transform.position + Vector3.up; }
+
     /// <summary>A zombie as a spawner makes it, that far north of the player.</summary>
     static ZombieScript Zombie(ZombieTypes type, float distance, int level = 1)
     {
@@ -58,16 +60,9 @@ public class CombatTests
         return seen;
     }
 
-    static void Equip(Weapon weapon)
-    {
-        PlayerProfile.current.inventory[1] = weapon;
-        PlayerProfile.current.weaponIndex = 1;
-    }
+    static void Equip(Weapon weapon) { PlayerProfile.current.inventory[1] = weapon; PlayerProfile.current.weaponIndex = 1; }
 
-    static Weapon Handgun(int critical)
-    {
-        return new Weapon { name = "Handgun", type = Weapons.Handgun, minDamage = 5, maxDamage = 5, chance_Critical = critical };
-    }
+    static Weapon Handgun(int critical) { return new Weapon { name = "Handgun", type = Weapons.Handgun, minDamage = 5, maxDamage = 5, chance_Critical = critical }; }
 
     [Fact]
     public void G4_SpawnersSpawnNearThePlayerAndEachTypeAttacksItsWay()
@@ -78,8 +73,7 @@ public class CombatTests
         // Level 1: only normal zombies, level 1 to 3; the spawners within 45 rolled once and are gone.
         var zombies = GameScript.currentLevelZombies.Values.ToList();
         Assert.NotEmpty(zombies);
-        Assert.All(zombies, z => Assert.Equal(ZombieTypes.Default, z.type));
-        Assert.All(zombies, z => Assert.InRange(z.level, 1, 3));
+        Assert.All(zombies, z => Assert.True(z.type == ZombieTypes.Default && z.level >= 1 && z.level <= 3));
         Assert.DoesNotContain(Engine.Objects.Select(o => o.GetComponent<ZombieSpawnerScript>()).Where(s => s != null),
             s => Vector3.Distance(s.transform.position, PlayerPosition) < 45);
 
@@ -91,28 +85,22 @@ public class CombatTests
         Assert.All(soldiers, z => Assert.Equal(ZombieTypes.Soldier, z.type));
 
         ReadyToFight();
-        var attacks = new Dictionary<ZombieTypes, string>
-        {
-            [ZombieTypes.Default] = "PlayerHitSplash(Clone)",
-            [ZombieTypes.Clown] = "ElectroShock(Clone)",
-            [ZombieTypes.Athlete] = "Ball(Clone)",
-            [ZombieTypes.Chainsaw] = "PlayerHitSplash(Clone)",
-            [ZombieTypes.Pharao] = "PharaoBurst(Clone)",
-            [ZombieTypes.Soldier] = "GunBurst(Clone)",
-        };
+        // Each hit shows a splash on the player; the clown's shock, the athlete's ball thrown from
+        // afar, the pharao's ray and the soldier's shot have their own effect.
+        var attacks = new Dictionary<ZombieTypes, string> { [ZombieTypes.Default] = "PlayerHitSplash(Clone)",
+            [ZombieTypes.Clown] = "ElectroShock(Clone)", [ZombieTypes.Athlete] = "Ball(Clone)", [ZombieTypes.Chainsaw] = "PlayerHitSplash(Clone)",
+            [ZombieTypes.Pharao] = "PharaoBurst(Clone)", [ZombieTypes.Soldier] = "GunBurst(Clone)" };
         foreach (var attack in attacks)
         {
             var zombie = Zombie(attack.Key, 6);
             var seen = Watch(150);
             Assert.Same(PlayerScript.current, zombie.getTargetPlayer());
-            Assert.True(seen.Contains(attack.Value), attack.Key + " " + (zombie.transform.position - PlayerPosition) + " " + string.Join(",", seen.Where(n => n.Contains("Clone"))));
+            Assert.Contains(attack.Value, seen);
             Assert.Contains("PlayerHitSplash(Clone)", seen);
             UnityEngine.Object.Destroy(zombie.gameObject);
             PlayerProfile.current.health = 100;
         }
     }
-
-    static Vector3 Middle(ZombieScript zombie) { return zombie.transform.position + Vector3.up; }
 
     [Fact]
     public void G5_ClickingAZombieChasesAndBeatsItAndTheKillGivesXPAndALevel()
@@ -127,9 +115,7 @@ public class CombatTests
         Assert.True(zombie.isDead());
         Assert.True(Vector3.Distance(zombie.transform.position, PlayerPosition) <= 1.2f);
         Assert.Contains(seen, t => t.StartsWith("-"));
-        Assert.Equal(65, PlayerProfile.current.xp);
-        Assert.Equal(2, PlayerProfile.current.playerLevel);
-        Assert.Equal(skills + 1, PlayerProfile.current.availableSkills);
+        Assert.Equal((65, 2, skills + 1), (PlayerProfile.current.xp, PlayerProfile.current.playerLevel, PlayerProfile.current.availableSkills));
         string screen = Play.Screen();
         Assert.Contains("\"LEVEL UP!\"", screen);
         Assert.DoesNotContain("EnemyHealthBar", screen);
@@ -207,7 +193,7 @@ public class CombatTests
         ClickBox(box);
         long money = PlayerProfile.current.money;
         var seen = Watch(90);
-        Assert.True(box.isLooted, box.transform.position + " " + PlayerPosition + " " + PlayerScript.current.getTargetPosition());
+        Assert.True(box.isLooted);
         Assert.False(box.GetComponent<SphereCollider>().enabled);
         Assert.True(Vector3.Distance(box.transform.position, PlayerPosition) <= 1.2f);
         Assert.Contains(seen, t => t == "+ " + (PlayerProfile.current.money - money) + " $");
@@ -240,7 +226,6 @@ public class CombatTests
     {
         ReadyToFight();
         PlayerProfile.current.money = 1000;
-        PlayerScript.current.transform.position += new Vector3(5, 0, 0);
         PlayerScript.current.hit(150, false); // a zombie's blow
         Play.Frames(1);
         Assert.Contains("\"You are dead.\"", Play.Screen());
@@ -279,9 +264,7 @@ public class CombatTests
             Assert.Contains(shown, screen);
         Assert.DoesNotContain("[button Heal]", screen);
         Assert.DoesNotContain("[button Water]", screen);
-        Assert.True(GameScript.current.hud_compass.activeSelf);
-        Assert.True(PlayerScript.current.flashlight.activeSelf);
-        Assert.False(PlayerScript.current.lighter.activeSelf);
+        Assert.Equal((true, true, false), (GameScript.current.hud_compass.activeSelf, PlayerScript.current.flashlight.activeSelf, PlayerScript.current.lighter.activeSelf));
 
         // The strong one first, then the plain one; lemonade first, then water.
         Play.Run("click HealStrong", "click Lemonade");
