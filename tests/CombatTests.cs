@@ -115,6 +115,8 @@ public class CombatTests
         Assert.True(zombie.isDead());
         Assert.True(Vector3.Distance(zombie.transform.position, PlayerPosition) <= 1.2f);
         Assert.Contains(seen, t => t.StartsWith("-"));
+        // This kill drops a weapon (a roll of 0 in 15) into the first free slot.
+        Assert.Contains("+ " + ((Weapon)PlayerProfile.current.inventory[2]).name, seen);
         Assert.Equal((65, 2, skills + 1), (PlayerProfile.current.xp, PlayerProfile.current.playerLevel, PlayerProfile.current.availableSkills));
         string screen = Play.Screen();
         Assert.Contains("\"LEVEL UP!\"", screen);
