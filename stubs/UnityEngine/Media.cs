@@ -10,8 +10,6 @@ namespace UnityEngine
     public class Light : Behaviour
     {
         public Color color = Color.white;
-        public float intensity = 1f;
-        public float range = 10f;
         public LightShadows shadows;
     }
 
@@ -23,9 +21,8 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public float volume = 1f;
-        public bool isPlaying { get; private set; }
 
-        public void Play() { isPlaying = true; }
+        public void Play() { }
     }
 
     public static class AudioListener
@@ -44,8 +41,6 @@ namespace UnityEngine
         {
             currentState = stateName;
         }
-
-        public void Play(string stateName) { currentState = stateName; }
     }
 
     /// <summary>Records the clip it was last told to play.</summary>
@@ -56,12 +51,6 @@ namespace UnityEngine
         public void CrossFade(string animation, float fadeLength = 0.3f, PlayMode mode = PlayMode.StopSameLayer)
         {
             currentClip = animation;
-        }
-
-        public bool Play(string animation)
-        {
-            currentClip = animation;
-            return true;
         }
     }
 

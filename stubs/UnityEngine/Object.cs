@@ -226,8 +226,6 @@ namespace UnityEngine
         {
             foreach (var c in Engine.coroutines) if (c.owner == this) c.done = true;
         }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public sealed class Coroutine

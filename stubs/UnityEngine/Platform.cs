@@ -34,7 +34,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, Escape, T, Alpha1, Alpha2, Alpha3, Return, Space
+        None, Escape, T, Alpha1, Alpha2, Alpha3
     }
 
     public struct Touch
@@ -107,7 +107,6 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) { return down.Contains(Name(key)); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(Name(key)); }
         public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
-        public static bool GetMouseButtonDown(int button) { return GetMouseButton(button); }
 
         public static float GetAxis(string axis) { return axis == "Mouse X" ? mouseDeltaX : 0f; }
     }
@@ -195,7 +194,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
         public static void LogException(Exception ex) { Console.WriteLine("Exception: " + ex); }
     }
