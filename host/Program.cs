@@ -112,8 +112,8 @@ namespace Host
                 .Select(o => o.GetComponent<T>()).FirstOrDefault(c => c != null);
         }
 
-        /// <summary>The screen as text: the active UI and flying texts, the OnGUI buttons, the player's state and
-        /// the objects with a collider that the camera sees.</summary>
+        /// <summary>The screen as text: the active UI and flying texts, the OnGUI buttons, the
+        /// player's state and the objects with a collider that the camera sees.</summary>
         public static string Show()
         {
             var screen = new StringBuilder();

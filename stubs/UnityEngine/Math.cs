@@ -298,7 +298,6 @@ namespace UnityEngine
             if (rw != 0f && rw != 1f) { rw = 1f / rw; rx *= rw; ry *= rw; rz *= rw; }
             return new Vector3(rx, ry, rz);
         }
-
     }
 
     public struct Color : IEquatable<Color>
@@ -353,7 +352,6 @@ namespace UnityEngine
         public Vector3 origin { get => m_Origin; set => m_Origin = value; }
         public Vector3 direction { get => m_Direction; set => m_Direction = value.normalized; }
 
-
         public override string ToString() =>
             string.Format(CultureInfo.InvariantCulture, "Origin: {0}, Dir: {1}", m_Origin, m_Direction);
     }
@@ -373,7 +371,6 @@ namespace UnityEngine
         public static int Min(int a, int b) => a < b ? a : b;
         public static float Max(float a, float b) => a > b ? a : b;
         public static int Max(int a, int b) => a > b ? a : b;
-
 
         public static float Abs(float f) => Math.Abs(f);
         public static int Abs(int value) => Math.Abs(value);
