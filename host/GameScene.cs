@@ -222,13 +222,25 @@ namespace Host
             for (int i = 1; i <= 5; i++) prefabs.zombies[9 + i] = Zombie("Zombie " + (ZombieTypes)i, (ZombieTypes)i);
         }
 
-        static NetworkPlayerScript BuildNetworkPlayer(int index)
+        /// <summary>What the player and the network players share: tag and layer Player, a body,
+        /// a collider, the character model and the two lights.</summary>
+        static void Character(GameObject go, out GameObject flashlight, out GameObject lighter)
         {
-            var go = Go("NetworkPlayer " + index);
             go.tag = "Player";
             go.layer = 8;
             go.AddComponent<Rigidbody>();
             Capsule(go, 0.5f, false);
+            BuildModel(go.transform);
+            flashlight = Go("Flashlight", go.transform, 0, 1.5f, 0.3f);
+            flashlight.AddComponent<Light>();
+            lighter = Go("Lighter", go.transform, 0.3f, 1, 0.3f);
+            lighter.AddComponent<Light>();
+        }
+
+        static NetworkPlayerScript BuildNetworkPlayer(int index)
+        {
+            var go = Go("NetworkPlayer " + index);
+            Character(go, out var flashlight, out var lighter);
             var player = go.AddComponent<NetworkPlayerScript>();
             player.networkIndex = index;
             player.audio_Footsteps = go.AddComponent<AudioSource>();
@@ -237,11 +249,8 @@ namespace Host
             player.audio_Pistol = go.AddComponent<AudioSource>();
             player.audio_Shotgun = go.AddComponent<AudioSource>();
             player.audio_Rifle = go.AddComponent<AudioSource>();
-            BuildModel(go.transform);
-            player.flashlight = Go("Flashlight", go.transform, 0, 1.5f, 0.3f);
-            player.flashlight.AddComponent<Light>();
-            player.lighter = Go("Lighter", go.transform, 0.3f, 1, 0.3f);
-            player.lighter.AddComponent<Light>();
+            player.flashlight = flashlight;
+            player.lighter = lighter;
             go.SetActive(false);
             return player;
         }
@@ -250,10 +259,7 @@ namespace Host
         {
             // The middle of chunk (49, 49).
             var go = Go("Player", null, 49 * 60 + 30, 0, 49 * 60 + 30);
-            go.tag = "Player";
-            go.layer = 8;
-            go.AddComponent<Rigidbody>();
-            Capsule(go, 0.5f, false);
+            Character(go, out var flashlight, out var lighter);
             var player = go.AddComponent<PlayerScript>();
             player.audio_Footsteps = go.AddComponent<AudioSource>();
             player.audio_Blade = go.AddComponent<AudioSource>();
@@ -262,11 +268,8 @@ namespace Host
             player.audio_Shotgun = go.AddComponent<AudioSource>();
             player.audio_Rifle = go.AddComponent<AudioSource>();
             player.audio_Loot = go.AddComponent<AudioSource>();
-            BuildModel(go.transform);
-            player.flashlight = Go("Flashlight", go.transform, 0, 1.5f, 0.3f);
-            player.flashlight.AddComponent<Light>();
-            player.lighter = Go("Lighter", go.transform, 0.3f, 1, 0.3f);
-            player.lighter.AddComponent<Light>();
+            player.flashlight = flashlight;
+            player.lighter = lighter;
             player.quest_dir_markers = new GameObject[5];
             for (int i = 0; i < 5; i++) player.quest_dir_markers[i] = Go("QuestMarker " + i, go.transform, 0, 0.1f, 0);
             // The markers stand where the player aims, so they are not the player's children.
