@@ -112,8 +112,9 @@ namespace Host
                 .Select(o => o.GetComponent<T>()).FirstOrDefault(c => c != null);
         }
 
-        /// <summary>The screen as text: the active UI and flying texts, the OnGUI buttons, the
-        /// player's state and the objects with a collider that the camera sees.</summary>
+        /// <summary>The screen as text: the active UI, images, lights and flying texts, the OnGUI
+        /// buttons, the player's state, the camera and the objects with a collider that it sees,
+        /// with what they play.</summary>
         public static string Show()
         {
             var screen = new StringBuilder();
@@ -131,15 +132,29 @@ namespace Host
                     weapon != null ? weapon.name : "none"));
             }
             var camera = Camera.main;
-            if (camera != null)
-                foreach (var go in Engine.Objects.Where(o => o.activeInHierarchy && o.GetComponent<Collider>() != null))
-                {
-                    // The collider's middle, within the reach of a click (60).
-                    var s = camera.WorldToScreenPoint(go.transform.TransformPoint(go.GetComponent<Collider>().center));
-                    if (s.z > 0 && s.z <= 60 && s.x >= 0 && s.y >= 0 && s.x <= Screen.width && s.y <= Screen.height)
-                        screen.AppendLine(string.Format(CultureInfo.InvariantCulture, "object {0} {1} at ({2:0}, {3:0})", go.tag, go.name, s.x, s.y));
-                }
+            if (camera == null) return screen.ToString();
+            var c = camera.transform.position;
+            screen.Append(string.Format(CultureInfo.InvariantCulture, "camera at ({0:0.0}, {1:0.0}, {2:0.0})", c.x, c.y, c.z));
+            foreach (Transform child in camera.transform)
+                if (child.gameObject.activeSelf) screen.Append(" with " + child.name);
+            screen.AppendLine();
+            foreach (var go in Engine.Objects.Where(o => o.activeInHierarchy && o.GetComponent<Collider>() != null))
+            {
+                // The collider's middle, within the reach of a click (60).
+                var s = camera.WorldToScreenPoint(go.transform.TransformPoint(go.GetComponent<Collider>().center));
+                if (s.z > 0 && s.z <= 60 && s.x >= 0 && s.y >= 0 && s.x <= Screen.width && s.y <= Screen.height)
+                    screen.AppendLine(string.Format(CultureInfo.InvariantCulture, "object {0} {1} at ({2:0}, {3:0})", go.tag, go.name, s.x, s.y) + Playing(go));
+            }
             return screen.ToString();
+        }
+
+        /// <summary>The clip or state that the object's model plays, and the object's y angle.</summary>
+        static string Playing(GameObject go)
+        {
+            var animation = go.GetComponentInChildren<Animation>();
+            var animator = go.GetComponentInChildren<Animator>();
+            string clip = animation != null ? animation.currentClip : animator != null ? animator.currentState : null;
+            return clip == null ? "" : string.Format(CultureInfo.InvariantCulture, " playing {0} facing {1:0}", clip, go.transform.eulerAngles.y);
         }
 
         static void ShowTree(GameObject go, StringBuilder screen)
@@ -153,6 +168,9 @@ namespace Host
                 else if (c is Button button) screen.AppendLine("[button " + go.name + (button.interactable ? "" : " (disabled)") + "]");
                 else if (c is UIUnitFrame_Bar bar) screen.AppendLine("[bar " + go.name + ": " + bar.value + "/" + bar.maxValue + "]");
                 else if (c is TextMesh mesh && mesh.text.Length > 0) screen.AppendLine("text \"" + mesh.text + "\" (flying)");
+                else if (c is Image image) screen.AppendLine("[image " + go.name + (image.sprite != null ? ": " + image.sprite.name : "") + "]");
+                else if (c is Light light && light.enabled)
+                    screen.AppendLine(string.Format(CultureInfo.InvariantCulture, "[light {0}: {1:0.00} {2:0.00} {3:0.00}]", go.name, light.color.r, light.color.g, light.color.b));
             }
             foreach (Transform child in go.transform) ShowTree(child.gameObject, screen);
         }

@@ -103,10 +103,6 @@ public class LanTests : IDisposable
             BuyPro();
             Play.Run("click Play");
             Play.Frames(150);
-            // Both games spawned their zombies at the same spawners before they met, with the same
-            // network index 0, so the same ids: ours go, the host's come over.
-            foreach (var zombie in GameScript.currentLevelZombies.Values) UnityEngine.Object.Destroy(zombie.gameObject);
-            GameScript.currentLevelZombies.Clear();
             Assert.True(other.Shows("\"Hosting a game\""));
             Play.Run("click Multiplayer");
             Assert.True(Until(() => Play.Screen().Contains("\"Bert\"")));
@@ -114,6 +110,9 @@ public class LanTests : IDisposable
             // The window pauses the game (its time): the join goes on once the window is closed.
             Play.Run("click Join", "click Close");
             Assert.True(Until(() => Play.Screen().Contains("\"connected\"")));
+            // Ours were spawned under index 0, the host's, so the same spawners gave the same ids:
+            // the host's take their place.
+            Assert.All(GameScript.currentLevelZombies.Values, z => Assert.True(z.isNetworkControlled));
             return other;
         }
         catch

@@ -416,6 +416,11 @@ public class LANMultiplayerScript : NetworkDiscovery {
                 lastSharedXP = SharedXP;
                 Debug.Log("PLAYER_INDEX: " + playerIndex);
 
+                // Our zombies were spawned under index 0, which is the host's: the host's come over.
+                foreach (var zombie in GameScript.currentLevelZombies.Values)
+                    Destroy(zombie.gameObject);
+                GameScript.currentLevelZombies.Clear();
+
                 Thread clientThread = new Thread(() => this.clientThread(client, playerIndex));
                 clientThread.Start();
 
