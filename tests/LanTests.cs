@@ -70,13 +70,14 @@ public class LanTests : IDisposable
             process.StandardInput.Flush();
         }
 
-        /// <summary>The other game's screen (empty if it doesn't answer within 5 s).</summary>
+        /// <summary>The other game's screen (empty if it doesn't answer within 10 s: it plays its
+        /// frames at their real pace, a "frames 150" in 5 s).</summary>
         public string Screen()
         {
             lock (output) output.Clear();
             Send("show", "end");
             string screen = "";
-            Assert.True(Until(() => { lock (output) screen = output.ToString(); return screen.Contains("unknown command: end"); }, 5));
+            Assert.True(Until(() => { lock (output) screen = output.ToString(); return screen.Contains("unknown command: end"); }, 10));
             return screen;
         }
 
@@ -174,6 +175,39 @@ public class LanTests : IDisposable
             Assert.True(Until(() => !other.Screen().Contains("NetworkPlayer")));
             Assert.Contains("\"Hosting a game\"", other.Screen());
         }
+    }
+
+    [Fact]
+    public void G19_AHostThatStoppedHostsAgain()
+    {
+        BuyPro();
+        Play.Run("click Play");
+        Play.Frames(150);
+        Play.Run("click Multiplayer", "click Host");
+        Assert.True(Until(() => Play.Screen().Contains("\"connected\""))); // it listens
+        Play.Run("click Stop");
+        Thread.Sleep(500); // a user's pace
+        Play.Run("click Host");
+        Assert.True(Until(() => Play.Screen().Contains("\"connected\""))); // it listens on the port again
+        Play.Run("click Stop");
+    }
+
+    [Fact]
+    public void G19_ATeammatesAvatarRunsAfterAZombieOnItsOwnStamina()
+    {
+        Play.Load("GameScene");
+        Play.Frames(150);
+        var zombie = GameScript.currentLevelZombies.Values.First();
+        var mate = NetworkScript.current.playerData[1]; // as the host's server thread fills it
+        mate.enabled = true;
+        mate.position = zombie.transform.position + new Vector3(20, 0, 0);
+        mate.targetID = zombie.id;
+        NetworkScript.current.networkEnabled = true;
+        NetworkScript.current.UpdateRequired();
+        PlayerProfile.current.stamina = 0;
+        Play.Frames(30);
+        Assert.True(Vector3.Distance(NetworkScript.current.networkPlayers[1].transform.position, zombie.transform.position) < 17);
+        Assert.Equal(10f, PlayerProfile.current.stamina, 0.5f); // ours, at rest, comes back at 10 a second
     }
 
     [Fact]

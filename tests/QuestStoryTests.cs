@@ -196,7 +196,9 @@ public class QuestStoryTests
         var kill = Accept(Npc(SafeHouse, "Resident 4"));
         kill.type = QuestType.KillZombie;
         kill.targetLevel = FirstLevel(LevelTypes.Subway);
-        In<ZombieScript>(Enter(kill.targetLevel)).Single(z => z.questID == kill.id).hit(Deadly);
+        var questZombie = In<ZombieScript>(Enter(kill.targetLevel)).Single(z => z.questID == kill.id);
+        Assert.InRange(questZombie.transform.position.z, 75f, 85f); // in the top row's room, the walk's end
+        questZombie.hit(Deadly);
         Play.Frames(1);
         Assert.Contains("\"Get your reward!\"", Play.Screen());
         Assert.Equal(1, kill.questStep);

@@ -15,7 +15,7 @@ public abstract class BackgroudTaskBase
 /// </summary>
 public class BackgroudTask<T> : BackgroudTaskBase
 {
-	private bool finished;
+	private volatile bool finished;
 	private System.Func<T> action;
 	private System.Action<T> callback;
 	private T result;
@@ -38,7 +38,11 @@ public class BackgroudTask<T> : BackgroudTaskBase
 	private void run()
 	{
 		finished = false;
-		result = action();
+		try {
+			result = action();
+		} catch (System.Exception ex) {
+			Debug.LogError(ex.Message); // the callback gets the default result
+		}
 		finished = true;
 	}
 

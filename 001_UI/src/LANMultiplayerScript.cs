@@ -29,6 +29,8 @@ public class LANMultiplayerScript : NetworkDiscovery {
 
     public static bool IsMultiplayer = false;
     public static int SharedXP = 0;
+    // The main thread adds kills' XP while each server thread merges what its client sends.
+    public static readonly object SharedXPLock = new object();
 
     private TcpListener listener;
     private bool requireMultiplayerEnd = false;
@@ -172,9 +174,10 @@ public class LANMultiplayerScript : NetworkDiscovery {
         serverListening = true;
 
         while (serverListening) {
+            TcpClient client = null;
             try {
 
-                TcpClient client = listener.AcceptTcpClient();
+                client = listener.AcceptTcpClient();
                 client.ReceiveTimeout = 3000;
                 client.SendTimeout = 3000;
 
@@ -218,6 +221,7 @@ public class LANMultiplayerScript : NetworkDiscovery {
                 }
             }
             catch (Exception e) {
+                if (client != null) client.Close();
                 Debug.LogError(e.Message);
             }
         }
@@ -293,7 +297,8 @@ public class LANMultiplayerScript : NetworkDiscovery {
                     Debug.Log("INC_ZDAMAGE: " + zombieHit.ownerID);
                 }
 
-                SharedXP = Mathf.Max(SharedXP, reader.ReadInt32());
+                int clientXP = reader.ReadInt32();
+                lock (SharedXPLock) SharedXP = Mathf.Max(SharedXP, clientXP);
                 NetworkScript.current.UpdateRequired();
 
                 writer.Write(SharedXP);
@@ -372,6 +377,7 @@ public class LANMultiplayerScript : NetworkDiscovery {
             NetworkScript.current.playerData[playerIndex].enabled = false;
             NetworkScript.current.UpdateRequired();
             clientsConnected[index] = false;
+            client.Close();
             Debug.LogError(e.Message);
         }
     }
@@ -507,7 +513,8 @@ public class LANMultiplayerScript : NetworkDiscovery {
 
                 writer.Flush();
 
-                SharedXP = Mathf.Max(SharedXP, reader.ReadInt32());
+                int hostXP = reader.ReadInt32();
+                lock (SharedXPLock) SharedXP = Mathf.Max(SharedXP, hostXP);
                 int zombieHitCount = reader.ReadInt32();
                 if (zombieHitCount > 0) {
                     lock (data.zombieHitsIn) {
@@ -579,6 +586,7 @@ public class LANMultiplayerScript : NetworkDiscovery {
 
             clientConnected = false;
             requireMultiplayerEnd = true;
+            client.Close();
         }
     }
 

@@ -290,10 +290,11 @@ public class Localizer
                          type == GenericItems.Canned_Food		||
                          type == GenericItems.Cell_Phone			||
                          type == GenericItems.Goggles			||
-                         type == GenericItems.Picklock			||
+                         type == GenericItems.Pocket_Knife		||
                          type == GenericItems.Pocket_Lighter		||
                          type == GenericItems.Radio				||
-                         type == GenericItems.Sticky_Tape)
+                         type == GenericItems.Sticky_Tape		||
+                         type == GenericItems.Water_Bottle)
                 return "mein " + GetItemName(type);
             else
                 return "meinen " + GetItemName(type);

@@ -47,7 +47,7 @@ public class MapScript : MonoBehaviour {
 						if (c.type == ChunkType.Church) {
 							im.sprite = chunkSprites [9];
 						} else if (c.type == ChunkType.Water) {
-							im.color = new Color (0, 0.2f, 0.3f, 0);
+							im.color = new Color (0, 0.2f, 0.3f, 1);
 						}
 
 						foreach (Transform t in im.transform)
@@ -78,6 +78,8 @@ public class MapScript : MonoBehaviour {
 					} else {
 						Image im = chunks [(dz + 1) * 3 + (dx + 1)];
 						im.color = new Color (0, 0, 0, 0);
+						foreach (Transform t in im.transform)
+							Object.Destroy (t.gameObject);
 					}
 					chunkLabelsY [dz + 1].text = yy.ToString ();
 				}

@@ -55,7 +55,7 @@ public static class MasterServer
 
 	public static bool RegisterAccount(string email, string name, string password, bool savePassword){
 		try{
-			MaterServerRequest server = new MaterServerRequest();
+			using MaterServerRequest server = new MaterServerRequest();
 			server.Writer.WriteLine("register");
 			server.Writer.WriteLine(email);
 			server.Writer.WriteLine(name);
@@ -78,7 +78,7 @@ public static class MasterServer
 
 	public static bool ActivateAccount(string authcode){
 		try{
-			MaterServerRequest server = new MaterServerRequest();
+			using MaterServerRequest server = new MaterServerRequest();
 			server.Writer.WriteLine("activate");
 			server.Writer.WriteLine(PlayerEMail);
 			server.Writer.WriteLine(authcode);
@@ -101,7 +101,7 @@ public static class MasterServer
 
 	public static bool Login(string email, string password, bool savePassword){
 		try{
-			MaterServerRequest server = new MaterServerRequest();
+			using MaterServerRequest server = new MaterServerRequest();
 			server.Writer.WriteLine("login");
 			server.Writer.WriteLine(email);
 			server.Writer.WriteLine(password);
@@ -127,7 +127,7 @@ public static class MasterServer
 
 	public static bool Logout(){
 		try{
-			MaterServerRequest server = new MaterServerRequest();
+			using MaterServerRequest server = new MaterServerRequest();
 			server.Writer.WriteLine("logout");
 			server.Writer.WriteLine(PlayerID.ToString());
 			server.Writer.WriteLine(session_key);
@@ -145,12 +145,16 @@ public static class MasterServer
 
 	public static Sprite GetAdImage(){
 		try{
-			MaterServerRequest server = new MaterServerRequest();
+			using MaterServerRequest server = new MaterServerRequest();
 			server.Writer.WriteLine("adimage");
 			server.Writer.Flush();
-			int bytesize = int.Parse(server.Reader.ReadLine());
+			// The size line is read from the stream itself: a reader would buffer the image bytes behind it.
+			string sizeLine = "";
+			for (int b = server.Reader.BaseStream.ReadByte(); b >= 0 && b != '\n'; b = server.Reader.BaseStream.ReadByte())
+				sizeLine += (char)b;
+			int bytesize = int.Parse(sizeLine);
 			byte[] bytes = new byte[bytesize];
-			server.Reader.BaseStream.Read(bytes, 0, bytesize);
+			server.Reader.BaseStream.ReadExactly(bytes, 0, bytesize);
 			server.Close();
 			Texture2D t = new Texture2D(256, 64);
 			t.LoadImage(bytes);
@@ -165,7 +169,7 @@ public static class MasterServer
 	public static string GetBestCluster(){
 		try{
 			string address = null;
-			MaterServerRequest server = new MaterServerRequest();
+			using MaterServerRequest server = new MaterServerRequest();
 			server.Writer.WriteLine("getbestcluster");
 			server.Writer.WriteLine(PlayerID.ToString());
 			server.Writer.WriteLine(session_key);
@@ -185,7 +189,7 @@ public static class MasterServer
 
 	public static bool InvitePlayer(int invitedPlayerID, string hostAddress, string roomID){
 		try{
-			MaterServerRequest server = new MaterServerRequest();
+			using MaterServerRequest server = new MaterServerRequest();
 			server.Writer.WriteLine("inviteplayer");
 			server.Writer.WriteLine(PlayerID.ToString());
 			server.Writer.WriteLine(session_key);
@@ -206,7 +210,7 @@ public static class MasterServer
 	public static OnlineInfo GetOnlineInfo(int playerLevel, int level, Vector3 position){
 		try{
 			OnlineInfo info = new OnlineInfo();
-			MaterServerRequest server = new MaterServerRequest();
+			using MaterServerRequest server = new MaterServerRequest();
 			server.Writer.WriteLine("getonlineinfo");
 			server.Writer.WriteLine(PlayerID.ToString());
 			server.Writer.WriteLine(session_key);

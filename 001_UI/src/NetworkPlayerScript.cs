@@ -20,6 +20,8 @@ public class NetworkPlayerScript : MonoBehaviour, IPlayer {
 
 	CharacterModelScript model;
 	float attackTimer;
+	// The other player's stamina is not sent: the avatar runs down and rests up its own, as the player does.
+	float stamina = 100f;
 
 	public CharacterGender gender;
 	public int headType;
@@ -80,7 +82,7 @@ public class NetworkPlayerScript : MonoBehaviour, IPlayer {
 
 			if (Vector3.Distance (targetLook, transform.position) > ((w.isGun && targetZombie != null) ? 7f : 1.2f)) {
 				
-				if (PlayerProfile.current.stamina <= 0) {
+				if (stamina <= 0) {
 					newVel = transform.forward * 2.5f;
 					model.setAnimation (CharacterAnimation.Walk);
 				} else {
@@ -88,7 +90,7 @@ public class NetworkPlayerScript : MonoBehaviour, IPlayer {
 					model.setAnimation (CharacterAnimation.Run);
 				}
 
-				PlayerProfile.current.stamina = Mathf.Clamp (PlayerProfile.current.stamina - Time.deltaTime * 5f, 0, PlayerProfile.current.maxStamina);
+				stamina = Mathf.Clamp (stamina - Time.deltaTime * 5f, 0, 100f);
 				audio_Footsteps.volume = 1;
 
 			} else {
@@ -126,6 +128,7 @@ public class NetworkPlayerScript : MonoBehaviour, IPlayer {
 			} else {
 				model.setAnimation (CharacterAnimation.Idle);
 				audio_Footsteps.volume = 0;
+				stamina = Mathf.Clamp (stamina + Time.deltaTime * 10f, 0, 100f);
 			}
 		}
 

@@ -430,7 +430,7 @@ public class PlayerScript : MonoBehaviour, IPlayer
     {
 		// Only a single-finger touch steers; pinches and touches on UI or open windows are
 		// ignored.
-		if (!GuiScript.hasWindow && EventSystem.current.currentSelectedGameObject == null && !EventSystem.current.IsPointerOverGameObject() && Input.touchCount == 1)
+		if (!GuiScript.hasWindow && EventSystem.current.currentSelectedGameObject == null && Input.touchCount == 1 && !EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId))
 		{
 			Touch t = Input.GetTouch(0);
 			if (t.phase == TouchPhase.Began || t.phase == TouchPhase.Moved)

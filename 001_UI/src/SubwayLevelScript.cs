@@ -70,8 +70,8 @@ public class SubwayLevelScript : MonoBehaviour
         }
 
         GameObject specialRoom = null;
-        // Rooms are visited column by column, so specialRoom ends as the last filled cell of the
-        // highest column, which always lies in the top row.
+        // The walk ends on its first cell in the top row, so that row holds a single room: the
+        // special room.
         for (int x = 0; x < SIZE; x++)
         {
             for (int y = 0; y < SIZE; y++)
@@ -100,7 +100,8 @@ public class SubwayLevelScript : MonoBehaviour
                     }
                 }
 
-                specialRoom = tObj;
+                if (y == SIZE - 1)
+                    specialRoom = tObj;
             }
         }
 

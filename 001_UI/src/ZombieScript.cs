@@ -483,7 +483,7 @@ public class ZombieScript : MonoBehaviour
             audio_death.Play();
             setAnimation(ZombieAnimation.Death, true);
             // This overload always adds to SharedXP and grants no loot or quest progress.
-            LANMultiplayerScript.SharedXP += level;
+            lock (LANMultiplayerScript.SharedXPLock) LANMultiplayerScript.SharedXP += level;
             if (GameScript.currentLevelZombies.ContainsKey(id))
                 GameScript.currentLevelZombies.Remove(id);
             UnityEngine.Object.Destroy((UnityEngine.Object) ((Component) this).gameObject, 5f);
@@ -505,10 +505,10 @@ public class ZombieScript : MonoBehaviour
             damage *= (float) (1.0 + (double) PlayerProfile.current.skill_guns * 0.05000000074505806);
         else
             damage *= (float) (1.0 + (double) PlayerProfile.current.skill_melee * 0.05000000074505806);
-        // The int Random.Range is 0..100 inclusive, so a chance of 0 still procs on a roll of 0,
-        // and 100 always procs.
-        bool knockOut = UnityEngine.Random.Range(0, 101) <= weapon.GetChance_KnockOut();
-        bool isCritical = UnityEngine.Random.Range(0, 101) <= weapon.GetChance_Critical();
+        // The int Random.Range is 1..100 inclusive, so a chance of 0 never procs and 100 always
+        // does.
+        bool knockOut = UnityEngine.Random.Range(1, 101) <= weapon.GetChance_KnockOut();
+        bool isCritical = UnityEngine.Random.Range(1, 101) <= weapon.GetChance_Critical();
         FlyingTextScript.Show("-" + damage.ToString(), Color.red, transform.position + new Vector3(0.0f, 2f, 0.0f));
         if (isCritical)
             FlyingTextScript.Show("critical", new Color(0.7f, 0.0f, 0.4f), transform.position + new Vector3(0.0f, 1f, 0.0f));
@@ -557,7 +557,7 @@ public class ZombieScript : MonoBehaviour
                 setAnimation(ZombieAnimation.Death, true);
                 LootBoxScript.LootZombie(transform.position);
                 if (LANMultiplayerScript.IsMultiplayer)
-                    LANMultiplayerScript.SharedXP += level;
+                    lock (LANMultiplayerScript.SharedXPLock) LANMultiplayerScript.SharedXP += level;
                 else if (PlayerProfile.current.AddXP(level))
                     GuiScript.current.ShowAlert("LEVEL UP!");
                 if (questID >= 0)

@@ -7,8 +7,8 @@ public class ZombieSpawnerScript : MonoBehaviour
     public int getID()
     {
         // Packs the rounded spawner position and the local network index into one key, e.g. x=12,
-        // z=34, index 2 gives 12000+340+2 = 12342.
-        return Mathf.RoundToInt(transform.position.x) * 1000 + Mathf.RoundToInt(transform.position.z) * 10 + NetworkScript.current.playerNetworkIndex;
+        // z=34, index 2 gives 1200000+340+2 = 1200342.
+        return Mathf.RoundToInt(transform.position.x) * 100000 + Mathf.RoundToInt(transform.position.z) * 10 + NetworkScript.current.playerNetworkIndex;
     }
 
     private void Update()

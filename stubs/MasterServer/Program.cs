@@ -82,11 +82,9 @@ public static class MasterServerStandIn
 				if (command != null && lineCount.ContainsKey(command) && Array.IndexOf(lines, null) < 0)
 					lock (sync) answer = Handle(command, lines);
 				if (command == "adimage" && answer != null) {
-					// The client reads the count with its StreamReader and then the bytes from the stream
-					// under it in one Read: the bytes must come after the line has been taken.
+					// The byte count on a line, then the PNG's bytes.
 					wr.WriteLine(adImage.Length);
 					wr.Flush();
-					Thread.Sleep(200);
 					stream.Write(adImage);
 				} else {
 					foreach (string line in answer ?? new[] { "ERROR" })

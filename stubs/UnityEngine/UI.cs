@@ -107,5 +107,7 @@ namespace UnityEngine.EventSystems
         public GameObject currentSelectedGameObject { get { return null; } }
 
         public bool IsPointerOverGameObject() { return false; }
+
+        public bool IsPointerOverGameObject(int pointerId) { return false; }
     }
 }
