@@ -1,4 +1,4 @@
-// Stand-in for the game's master server: it speaks the line protocol that 001_UI/src/MasterServer.cs
+// Stand-in for the game's master server: it speaks the line protocol that Assembly-CSharp/MasterServer.cs
 // (MaterServerRequest) writes and reads, keeps accounts, sessions and invitations in memory and
 // listens on 127.0.0.1 only. There is no mail: register prints the activation code on this console.
 // Usage: dotnet run --project stubs/MasterServer [port]   (or MASTER_SERVER_PORT; default 24851)
