@@ -4,8 +4,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>GameScene as the host builds it: zombies (G4), the fight (G5), loot boxes (G6), death
-/// and respawn (G7) and the HUD (G8).</summary>
+/// <summary>GameScene as the host builds it: zombies, the fight, loot boxes, death
+/// and respawn and the HUD.</summary>
 public class CombatTests
 {
     static Vector3 PlayerPosition { get { return PlayerScript.current.transform.position; } }
@@ -65,7 +65,7 @@ public class CombatTests
     static Weapon Handgun(int critical) { return new Weapon { name = "Handgun", type = Weapons.Handgun, minDamage = 5, maxDamage = 5, chance_Critical = critical }; }
 
     [Fact]
-    public void G4_SpawnersSpawnNearThePlayerAndEachTypeAttacksItsWay()
+    public void SpawnersSpawnNearThePlayerAndEachTypeAttacksItsWay()
     {
         GameScript.currentLevelZombies.Clear();
         Play.Load("GameScene");
@@ -103,7 +103,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void G5_ClickingAZombieChasesAndBeatsItAndTheKillGivesXPAndALevel()
+    public void ClickingAZombieChasesAndBeatsItAndTheKillGivesXPAndALevel()
     {
         ReadyToFight();
         PlayerProfile.current.xp = 64; // one short of level 2
@@ -125,7 +125,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void G5_AGunShootsFromSevenAndACriticalKills()
+    public void AGunShootsFromSevenAndACriticalKills()
     {
         ReadyToFight();
         Equip(Handgun(100));
@@ -143,7 +143,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void G5_AGunWithoutAmmoOrWithACarInTheWayDoesNotShoot()
+    public void AGunWithoutAmmoOrWithACarInTheWayDoesNotShoot()
     {
         ReadyToFight();
         Equip(Handgun(0));
@@ -188,7 +188,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void G6_ClickingABoxWalksThereAndOpensIt()
+    public void ClickingABoxWalksThereAndOpensIt()
     {
         ReadyToFight();
         var box = NearestBox();
@@ -202,7 +202,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void G6_AFullInventoryTakesNothingFromABox()
+    public void AFullInventoryTakesNothingFromABox()
     {
         ReadyToFight();
         for (int i = 0; i < PlayerProfile.current.inventory.Length; i++)
@@ -224,7 +224,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void G7_DeadPanelThenRespawnForATenthOfTheMoneyInTheCityOrTheSafehouse()
+    public void DeadPanelThenRespawnForATenthOfTheMoneyInTheCityOrTheSafehouse()
     {
         ReadyToFight();
         PlayerProfile.current.money = 1000;
@@ -249,7 +249,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void G8_HudShowsBarsAmmoAndTheQuickUseButtonsOfTheItemsOwned()
+    public void HudShowsBarsAmmoAndTheQuickUseButtonsOfTheItemsOwned()
     {
         ReadyToFight();
         var p = PlayerProfile.current;

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>GameScene as the host builds it: the start (G1), walking (G2) and the city streaming (G3).</summary>
+/// <summary>GameScene as the host builds it: the start, walking and the city streaming.</summary>
 public class GameSceneTests
 {
     /// <summary>A first start of the game: no profile in memory, an empty data folder.</summary>
@@ -36,7 +36,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void G1_StartWithStarterKitCityAndStoryThenSavedSafehouse()
+    public void StartWithStarterKitCityAndStoryThenSavedSafehouse()
     {
         NewGame();
         Play.Frames(40);
@@ -61,7 +61,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void G2_ClickingTheGroundRunsThereOnStaminaAndWalksAtHalfSpeedWithout()
+    public void ClickingTheGroundRunsThereOnStaminaAndWalksAtHalfSpeedWithout()
     {
         ReadyToWalk();
         var start = PlayerPosition;
@@ -82,7 +82,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void G2_ACarInTheWayStopsTheWalk()
+    public void ACarInTheWayStopsTheWalk()
     {
         ReadyToWalk();
         // Chunk (49, 49) is laid out from its own seed: a car stands at (27, 27), next to the start.
@@ -101,7 +101,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void G3_ChunksLoadAroundThePlayerAndUnloadBehind()
+    public void ChunksLoadAroundThePlayerAndUnloadBehind()
     {
         NewGame();
         Play.Frames(2);

@@ -3,14 +3,14 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>GameScene as the host builds it: the inventory (G9), the quest log (G10), the traders
-/// (G12) and the daily gift (G17).</summary>
+/// <summary>GameScene as the host builds it: the inventory, the quest log, the traders
+/// and the daily gift.</summary>
 public class InventoryTradeTests
 {
     static PlayerProfile P { get { return PlayerProfile.current; } }
 
     /// <summary>A first start past the story alert, without the zombies that spawned at random;
-    /// today's gift taken already unless asked for (G17 plays it).</summary>
+    /// today's gift taken already unless asked for (the gift test plays it).</summary>
     static void NewGame(bool gift = false)
     {
         PlayerProfile.current = null;
@@ -54,7 +54,7 @@ public class InventoryTradeTests
     static Weapon Wrench(int minLevel) { return Weapon.generate(Weapons.Wrench, WeaponConditions.Scruffy, minLevel); }
 
     [Fact]
-    public void G9_InventoryShowsStatsUsesEquipsDropsAndSpendsSkills()
+    public void InventoryShowsStatsUsesEquipsDropsAndSpendsSkills()
     {
         NewGame();
         P.xp = 60; // level 1 ends at 65
@@ -92,7 +92,7 @@ public class InventoryTradeTests
     }
 
     [Fact]
-    public void G9_AWeaponAboveTheLevelAnEmptySlotAndNoSkillPointsChangeNothing()
+    public void AWeaponAboveTheLevelAnEmptySlotAndNoSkillPointsChangeNothing()
     {
         NewGame();
         P.inventory[2] = Wrench(5);
@@ -111,7 +111,7 @@ public class InventoryTradeTests
     }
 
     [Fact]
-    public void G10_QuestLogListsTheStoryFirstWithAddressesAndDismissesSideQuests()
+    public void QuestLogListsTheStoryFirstWithAddressesAndDismissesSideQuests()
     {
         InSafehouse();
         Talk("Resident 0");
@@ -135,7 +135,7 @@ public class InventoryTradeTests
     }
 
     [Fact]
-    public void G12_MedicHealsAndTheWeaponTraderBuysSellsAndUpgrades()
+    public void MedicHealsAndTheWeaponTraderBuysSellsAndUpgrades()
     {
         InSafehouse();
         P.health = 40;
@@ -173,7 +173,7 @@ public class InventoryTradeTests
     }
 
     [Fact]
-    public void G12_NoMoneyAFullInventoryAndATopUpgradeBuyNothing()
+    public void NoMoneyAFullInventoryAndATopUpgradeBuyNothing()
     {
         InSafehouse();
         var trader = Talk("WeaponTrader");
@@ -198,7 +198,7 @@ public class InventoryTradeTests
     }
 
     [Fact]
-    public void G17_TheFirstDailyGiftIsAWrenchCollectedWithAnAd()
+    public void TheFirstDailyGiftIsAWrenchCollectedWithAnAd()
     {
         NewGame(gift: true);
         Play.Frames(250);
@@ -214,7 +214,7 @@ public class InventoryTradeTests
     }
 
     [Fact]
-    public void G17_NoSecondGiftOnTheSameDayAnotherOnTheNext()
+    public void NoSecondGiftOnTheSameDayAnotherOnTheNext()
     {
         NewGame();
         Play.Frames(300);

@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-/// <summary>G19: the multiplayer window, and LAN play between this game and a second one on this
+/// <summary>The multiplayer window, and LAN play between this game and a second one on this
 /// machine: the host program in a child process (the engine stand-in holds one game a process).</summary>
 public class LanTests : IDisposable
 {
@@ -124,7 +124,7 @@ public class LanTests : IDisposable
     }
 
     [Fact]
-    public void G19_WithoutProTheWindowAsksForProAndGetProOpensTheMenusOffer()
+    public void WithoutProTheWindowAsksForProAndGetProOpensTheMenusOffer()
     {
         Play.Load("GameScene");
         Play.Frames(150);
@@ -144,7 +144,7 @@ public class LanTests : IDisposable
     }
 
     [Fact]
-    public void G19_TwoGamesOnThisMachinePlayTogetherThenLeave()
+    public void TwoGamesOnThisMachinePlayTogetherThenLeave()
     {
         using (var other = HostAndJoin())
         {
@@ -178,7 +178,7 @@ public class LanTests : IDisposable
     }
 
     [Fact]
-    public void G19_AHostThatStoppedHostsAgain()
+    public void AHostThatStoppedHostsAgain()
     {
         BuyPro();
         Play.Run("click Play");
@@ -193,7 +193,7 @@ public class LanTests : IDisposable
     }
 
     [Fact]
-    public void G19_ATeammatesAvatarRunsAfterAZombieOnItsOwnStamina()
+    public void ATeammatesAvatarRunsAfterAZombieOnItsOwnStamina()
     {
         Play.Load("GameScene");
         Play.Frames(150);
@@ -211,7 +211,7 @@ public class LanTests : IDisposable
     }
 
     [Fact]
-    public void G19_WhenTheHostGoesTheClientShowsConnectionLost()
+    public void WhenTheHostGoesTheClientShowsConnectionLost()
     {
         using (var other = HostAndJoin()) { }
         Assert.True(Until(() => Play.Screen().Contains("\"CONNECTION LOST\"")));

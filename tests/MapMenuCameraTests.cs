@@ -4,8 +4,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>GameScene as the host builds it: the map (G16), the pause menu (G18), the screenshot key
-/// (G20), the camera (G21) and the debug panel (G22).</summary>
+/// <summary>GameScene as the host builds it: the map, the pause menu, the screenshot key
+///, the camera and the debug panel.</summary>
 public class MapMenuCameraTests
 {
     /// <summary>A first start, past the "Find shelter!" alert (it pauses the game) and before the daily
@@ -24,7 +24,7 @@ public class MapMenuCameraTests
     static ChunkedCityScript City { get { return GameScript.current.level_city.GetComponent<ChunkedCityScript>(); } }
 
     [Fact]
-    public void G16_TheMapShowsTheChunksAroundThePlayerWithMarkersAndZooms()
+    public void TheMapShowsTheChunksAroundThePlayerWithMarkersAndZooms()
     {
         Start();
         Play.Run("click Map");
@@ -62,7 +62,7 @@ public class MapMenuCameraTests
     }
 
     [Fact]
-    public void G16_AtTheCitysEdgeTheChunksOutsideStayBlankAndTheFarQuestHasNoNearMarker()
+    public void AtTheCitysEdgeTheChunksOutsideStayBlankAndTheFarQuestHasNoNearMarker()
     {
         Start();
         PlayerScript.current.transform.position = new Vector3(30, 0, 30);
@@ -77,7 +77,7 @@ public class MapMenuCameraTests
     }
 
     [Fact]
-    public void G18_EscapeOpensThePauseMenuSettingsSwitchAndExitSavesTheProfile()
+    public void EscapeOpensThePauseMenuSettingsSwitchAndExitSavesTheProfile()
     {
         Start();
         try
@@ -108,7 +108,7 @@ public class MapMenuCameraTests
     }
 
     [Fact]
-    public void G20_KeyTSavesTheNextFreePictureInPicturesUnityEditor()
+    public void KeyTSavesTheNextFreePictureInPicturesUnityEditor()
     {
         // The pictures folder is the user's: a temporary home that holds one (without it .NET on
         // Linux answers "" and the file would land in the working folder).
@@ -133,7 +133,7 @@ public class MapMenuCameraTests
     }
 
     [Fact]
-    public void G21_TheCameraFollowsThePlayerAndIsPulledInFrontOfAWall()
+    public void TheCameraFollowsThePlayerAndIsPulledInFrontOfAWall()
     {
         Start();
         var camera = Camera.main.transform;
@@ -162,7 +162,7 @@ public class MapMenuCameraTests
     }
 
     [Fact]
-    public void G22_TheDebugPanelBeamsToTheFirstActiveQuestsLevel()
+    public void TheDebugPanelBeamsToTheFirstActiveQuestsLevel()
     {
         Start();
         int target = PlayerProfile.current.activeQuests[0].targetLevel;

@@ -1,4 +1,4 @@
-// S1: the game's master-server client (MasterServer.cs) against the stand-in server, started in
+// The game's master-server client (MasterServer.cs) against the stand-in server, started in
 // this process on 127.0.0.1 at the game's port. The activation code is read from the server's
 // console, as a user reads the mail.
 using System;

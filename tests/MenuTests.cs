@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-/// <summary>MenuScene's jobs M1-M10, played through typed commands as the host builds the scene.</summary>
+/// <summary>MenuScene, played through typed commands as the host builds the scene.</summary>
 public class MenuTests
 {
     /// <summary>A new run of the game: the saved profile is read again, then the menu's first frame.</summary>
@@ -56,7 +56,7 @@ public class MenuTests
     static string NewEmail() { return "anna" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.test"; }
 
     [Fact]
-    public void M1_MainMenuOpensWithTheSavedCharacterAndGetPro()
+    public void MainMenuOpensWithTheSavedCharacterAndGetPro()
     {
         StartMenu();
         new PlayerProfile { gender = CharacterGender.Female, headType = 2, bodyType = 5 }.Save();
@@ -70,7 +70,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M2_LogInWithTheAccountsPassword()
+    public void LogInWithTheAccountsPassword()
     {
         StartMenu();
         string email = NewEmail();
@@ -87,7 +87,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M2_EmptyFieldIsInvalidInputAndStayOfflineGoesBack()
+    public void EmptyFieldIsInvalidInputAndStayOfflineGoesBack()
     {
         StartMenu();
         Play.Run("click Login", "type Email anna@example.test", "click Login");
@@ -99,7 +99,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M3_RegisterOpensTheActivationWindow()
+    public void RegisterOpensTheActivationWindow()
     {
         StartMenu();
         Assert.Matches("^\\d{6}$", Register(NewEmail(), "secret1"));
@@ -109,7 +109,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M3_PasswordMismatchIsInvalidInput()
+    public void PasswordMismatchIsInvalidInput()
     {
         StartMenu();
         Play.Run("click Register", "type Email anna@example.test", "type Name Anna", "type Password secret1",
@@ -120,7 +120,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M4_ActivateWithTheIssuedCode()
+    public void ActivateWithTheIssuedCode()
     {
         StartMenu();
         string code = Register(NewEmail(), "secret1");
@@ -135,7 +135,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M5_EditTheCharacterAndApply()
+    public void EditTheCharacterAndApply()
     {
         StartMenu();
         Play.Run("click Edit", "toggle Female", "click HeadRight", "click HeadRight", "click BodyRight", "type Name Anna", "click Apply");
@@ -147,7 +147,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M5_ProOnlyHeadHidesApplyAndEscapeLeaves()
+    public void ProOnlyHeadHidesApplyAndEscapeLeaves()
     {
         StartMenu();
         Play.Run("click Edit");
@@ -161,7 +161,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M6_PlayLoadsGameSceneAndExitQuits()
+    public void PlayLoadsGameSceneAndExitQuits()
     {
         StartMenu();
         Play.Run("click Exit");
@@ -173,7 +173,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M7_TheStoreAnswersUnpaid()
+    public void TheStoreAnswersUnpaid()
     {
         StartMenu();
         Play.Run("click GetPRO", "click Buy");
@@ -185,7 +185,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M7_AReceiptTurnsProOnAndIsKept()
+    public void AReceiptTurnsProOnAndIsKept()
     {
         var product = IAPButton.IAPButtonStoreManager.Instance.GetProduct("proversion");
         try
@@ -210,7 +210,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M8_CreditsOpenAndClose()
+    public void CreditsOpenAndClose()
     {
         StartMenu();
         Play.Run("click Credits");
@@ -220,7 +220,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M9_RateDialogOnceBackInTheMenuAfterAMinute()
+    public void RateDialogOnceBackInTheMenuAfterAMinute()
     {
         StartMenu();
         Play.Frames(1800);
@@ -240,7 +240,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M10_GermanTextsWithAGermanSystemLanguage()
+    public void GermanTextsWithAGermanSystemLanguage()
     {
         string lang = Environment.GetEnvironmentVariable("LANG");
         Environment.SetEnvironmentVariable("LANG", "de_DE.UTF-8");

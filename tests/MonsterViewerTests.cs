@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>MonsterViewer's jobs V1-V3, played through typed commands as the host builds the scene.</summary>
+/// <summary>MonsterViewer, played through typed commands as the host builds the scene.</summary>
 public class MonsterViewerTests
 {
     static GameObject[] Monsters()
@@ -11,7 +11,7 @@ public class MonsterViewerTests
     }
 
     [Fact]
-    public void V1_AMonsterButtonShowsThatMonsterAlone()
+    public void AMonsterButtonShowsThatMonsterAlone()
     {
         Play.Load("MonsterViewer");
         Play.Run("click Monster3");
@@ -24,7 +24,7 @@ public class MonsterViewerTests
     }
 
     [Fact]
-    public void V2_ClipButtonsAndKeysPlayOnEveryMonster()
+    public void ClipButtonsAndKeysPlayOnEveryMonster()
     {
         Play.Load("MonsterViewer");
         Play.Run("click Die001");
@@ -34,7 +34,7 @@ public class MonsterViewerTests
     }
 
     [Fact]
-    public void V3_DraggingOrbitsTheCameraAndTheTurntableTurns()
+    public void DraggingOrbitsTheCameraAndTheTurntableTurns()
     {
         Play.Load("MonsterViewer");
         var camera = Camera.main.transform;

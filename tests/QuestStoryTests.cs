@@ -6,7 +6,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>GameScene as the host builds it: gates (G11), talk (G13), side quests (G14), story (G15).</summary>
+/// <summary>GameScene as the host builds it: gates, talk, side quests, story.</summary>
 public class QuestStoryTests
 {
     /// <summary>A first start past the "Find shelter!" alert.</summary>
@@ -54,7 +54,7 @@ public class QuestStoryTests
     static int FirstLevel(LevelTypes type) { return City.getSubLevels().Values.First(s => s.type == type).id; }
 
     [Fact]
-    public void G11_GatesLeadIntoTheLevelsAndTheDoorBackToTheCity()
+    public void GatesLeadIntoTheLevelsAndTheDoorBackToTheCity()
     {
         Ready();
         typeof(SafeHouseScript).GetField("enteredSafeHouseCount", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
@@ -121,7 +121,7 @@ public class QuestStoryTests
     }
 
     [Fact]
-    public void G13_TalkHelloSmalltalkOfferAcceptShowsTheAddressDeclineAnswers()
+    public void TalkHelloSmalltalkOfferAcceptShowsTheAddressDeclineAnswers()
     {
         var npc = InSafeHouseAt("Resident 0");
         ((List<int>)typeof(NpcDialogWindow).GetField("knownNPCs", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
@@ -165,7 +165,7 @@ public class QuestStoryTests
     }
 
     [Fact]
-    public void G14_SideQuestsSolvedInTheirLevelPayOutAtTheGiverWhoThenGreetsAsSolved()
+    public void SideQuestsSolvedInTheirLevelPayOutAtTheGiverWhoThenGreetsAsSolved()
     {
         var giver = InSafeHouseAt("Resident 0");
         int home = Profile.worldLevel;
@@ -205,7 +205,7 @@ public class QuestStoryTests
     }
 
     [Fact]
-    public void G13_G14_NoSecondOfferNoFourthQuestAQuestPersonTalksOnceAFullInventoryLosesTheWeapon()
+    public void NoSecondOfferNoFourthQuestAQuestPersonTalksOnceAFullInventoryLosesTheWeapon()
     {
         // Resident 4 asks to bring an item to someone in another safehouse: the quest NPC there.
         var giver = InSafeHouseAt("Resident 4");
@@ -245,7 +245,7 @@ public class QuestStoryTests
     }
 
     [Fact]
-    public void G15_StoryFromFindShelterOverProfessorSmithToTheChurchAndStoryCompleted()
+    public void StoryFromFindShelterOverProfessorSmithToTheChurchAndStoryCompleted()
     {
         Ready();
         var story = Profile.activeQuests.Single(q => q.title == "Find shelter!");
