@@ -197,7 +197,8 @@ public class LanTests : IDisposable
     {
         Play.Load("GameScene");
         Play.Frames(150);
-        var zombie = GameScript.currentLevelZombies.Values.First();
+        // A live one: the static list may still hold the last game's destroyed zombies.
+        var zombie = GameScript.currentLevelZombies.Values.First(z => z != null);
         var mate = NetworkScript.current.playerData[1]; // as the host's server thread fills it
         mate.enabled = true;
         mate.position = zombie.transform.position + new Vector3(20, 0, 0);
