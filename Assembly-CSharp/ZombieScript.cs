@@ -34,11 +34,11 @@ public class ZombieScript : MonoBehaviour
     /// <summary>
     /// Any health at or below 0 counts as dead, including the exact 0 set by a critical.
     /// </summary>
-    public bool isDead() => health <= 0.0;
+    public bool isDead() => health <= 0;
 
     public IPlayer getTargetPlayer() => targetPlayer;
 
-    public void setTargetPlayer(IPlayer t) => targetPlayer = t;
+    public void setTargetPlayer(IPlayer player) => targetPlayer = player;
 
     public Vector3 getTargetPosition()
     {
@@ -47,7 +47,7 @@ public class ZombieScript : MonoBehaviour
             : targetIdle;
     }
 
-    public void setTargetPosition(Vector3 p) => targetIdle = p;
+    public void setTargetPosition(Vector3 position) => targetIdle = position;
 
     public void ResetHealth()
     {
@@ -75,8 +75,8 @@ public class ZombieScript : MonoBehaviour
             anim = presentation.GetComponent<Animator>();
         else
             animSpecial = presentation.GetComponent<UnityEngine.Animation>();
-        rb = ((Component) this).GetComponent<Rigidbody>();
-        spawnPosition = ((Component) this).transform.position;
+        rb = GetComponent<Rigidbody>();
+        spawnPosition = transform.position;
         targetIdle = spawnPosition;
         // The int Random.Range gives 1..19 seconds of initial idle, which staggers zombies spawned
         // together.
@@ -126,7 +126,6 @@ public class ZombieScript : MonoBehaviour
     private IPlayer findTargetPlayer()
     {
         IPlayer player = null;
-        float closestDistance = 60f;
         foreach (IPlayer networkPlayer in NetworkScript.current.networkPlayers)
         {
             if (networkPlayer.isEnabled())
@@ -137,15 +136,13 @@ public class ZombieScript : MonoBehaviour
                 // Types other than Default notice a player in any direction within 10. Default
                 // needs the player within 3, or within 10 and inside a 45° cone ahead. The last
                 // qualifying player replaces any earlier one, whatever the distance.
-                if ((double) distance < 10.0 && type != ZombieTypes.Default)
+                if (distance < 10f && type != ZombieTypes.Default)
                 {
                     player = networkPlayer;
-                    closestDistance = distance;
                 }
-                else if ((double) distance < 3.0 || (double) distance < 10.0 && (double) angle < 45.0)
+                else if (distance < 3f || distance < 10f && angle < 45f)
                 {
                     player = networkPlayer;
-                    closestDistance = distance;
                 }
             }
         }
@@ -153,19 +150,17 @@ public class ZombieScript : MonoBehaviour
         // that qualifies.
         if (PlayerScript.current.isEnabled())
         {
-            IPlayer current = PlayerScript.current;
-            Vector3 offset = current.getPosition() - transform.position;
-            float magnitude = offset.magnitude;
+            IPlayer localPlayer = PlayerScript.current;
+            Vector3 offset = localPlayer.getPosition() - transform.position;
+            float distance = offset.magnitude;
             float angle = Vector3.Angle(transform.forward, Vector3.Normalize(offset));
-            if ((double) magnitude < 10.0 && type != ZombieTypes.Default)
+            if (distance < 10f && type != ZombieTypes.Default)
             {
-                player = current;
-                closestDistance = magnitude;
+                player = localPlayer;
             }
-            else if ((double) magnitude < 3.0 || (double) magnitude < 10.0 && (double) angle < 45.0)
+            else if (distance < 3f || distance < 10f && angle < 45f)
             {
-                player = current;
-                closestDistance = magnitude;
+                player = localPlayer;
             }
         }
         if (player != null)
@@ -182,10 +177,10 @@ public class ZombieScript : MonoBehaviour
         if (isNetworkControlled)
             idleTimer = 10f;
         // The visuals are hidden beyond 60 from the local player, but the AI keeps running.
-        presentation.SetActive((double) Vector3.Distance(((Component) PlayerScript.current).transform.position, transform.position) < 60.0);
+        presentation.SetActive(Vector3.Distance(PlayerScript.current.transform.position, transform.position) < 60f);
         if (targetPlayer == null)
             targetPlayer = findTargetPlayer();
-        else if (!targetPlayer.isEnabled() || (double) Vector3.Distance(targetPlayer.getPosition(), transform.position) > 12.0)
+        else if (!targetPlayer.isEnabled() || Vector3.Distance(targetPlayer.getPosition(), transform.position) > 12f)
             targetPlayer = null;
         if (type == ZombieTypes.Pharao || type == ZombieTypes.Athlete)
             update_Pharao_Athlete();
@@ -199,18 +194,18 @@ public class ZombieScript : MonoBehaviour
     {
         float velocityY = rb.velocity.y;
         Vector3 move = Vector3.zero;
-        if ((double) blockedTimer > 0.0)
+        if (blockedTimer > 0f)
         {
             setAnimation(ZombieAnimation.Damage, false);
             blockedTimer -= Time.deltaTime;
         }
         else if (targetPlayer != null)
         {
-            float magnitude = (targetPlayer.getPosition() - transform.position).magnitude;
-            Vector3 position = targetPlayer.getPosition();
-            position.y = transform.position.y;
-            transform.LookAt(position, Vector3.up);
-            if ((double) magnitude > 1.2 && (double) attackTimer <= 0.0)
+            float distance = (targetPlayer.getPosition() - transform.position).magnitude;
+            Vector3 lookTarget = targetPlayer.getPosition();
+            lookTarget.y = transform.position.y;
+            transform.LookAt(lookTarget, Vector3.up);
+            if (distance > 1.2 && attackTimer <= 0f)
             {
                 // Movement is blocked while the attack timer runs, so after a swing the zombie
                 // stays put for 1 s even if the player steps away.
@@ -219,7 +214,7 @@ public class ZombieScript : MonoBehaviour
             }
             else
             {
-                if ((double) attackTimer <= 0.0)
+                if (attackTimer <= 0f)
                 {
                     setAnimation(ZombieAnimation.Attack, true);
                     attackTimer = 1f;
@@ -233,11 +228,11 @@ public class ZombieScript : MonoBehaviour
                 attackTimer -= Time.deltaTime;
             }
         }
-        else if ((double) Vector3.Distance(targetIdle, transform.position) < 0.20000000298023224 || (double) walkTimer <= 0.0)
+        else if (Vector3.Distance(targetIdle, transform.position) < 0.2f || walkTimer <= 0f)
         {
             // The zombie idles when it is within 0.2 of the wander point, or once the 5 s walk
             // budget is spent, so a blocked path cannot trap it walking forever.
-            if ((double) idleTimer <= 0.0)
+            if (idleTimer <= 0f)
             {
                 idleTimer = UnityEngine.Random.Range(1, 20);
                 // The wander point is up to ±2 on x and z around the spawn point. The y offset is
@@ -254,7 +249,7 @@ public class ZombieScript : MonoBehaviour
             Vector3 idleTarget = targetIdle;
             idleTarget.y = transform.position.y;
             transform.LookAt(idleTarget, Vector3.up);
-            move = transform.forward * 1f;
+            move = transform.forward;
             setAnimation(ZombieAnimation.Walk, false);
             walkTimer -= Time.deltaTime;
         }
@@ -268,26 +263,26 @@ public class ZombieScript : MonoBehaviour
     {
         float velocityY = rb.velocity.y;
         Vector3 move = Vector3.zero;
-        if ((double) blockedTimer > 0.0)
+        if (blockedTimer > 0f)
         {
             setAnimation(ZombieAnimation.Damage, false);
             blockedTimer -= Time.deltaTime;
         }
         else if (targetPlayer != null)
         {
-            float magnitude = (targetPlayer.getPosition() - transform.position).magnitude;
-            Vector3 position = targetPlayer.getPosition();
-            position.y = transform.position.y;
-            transform.LookAt(position, Vector3.up);
+            float distance = (targetPlayer.getPosition() - transform.position).magnitude;
+            Vector3 lookTarget = targetPlayer.getPosition();
+            lookTarget.y = transform.position.y;
+            transform.LookAt(lookTarget, Vector3.up);
             // There is a 3 s cooldown. For the first 0.5 s (timer 3 down to 2.5) it stands in the
             // attack pose. After that it runs again until it is within 1.2. It also runs whenever
             // the target is beyond 7, so a ranged attack is only started from 7 or closer.
-            if ((double) magnitude > 7.0 || (double) attackTimer < 2.5 && (double) magnitude > 1.2000000476837158 && (double) attackTimer > 0.0)
+            if (distance > 7f || attackTimer < 2.5f && distance > 1.2f && attackTimer > 0f)
             {
                 move = transform.forward * 2.5f;
                 setAnimation(ZombieAnimation.Run, false);
             }
-            else if ((double) attackTimer <= 0.0)
+            else if (attackTimer <= 0f)
             {
                 setAnimation(ZombieAnimation.Attack, true);
                 attackTimer = 3f;
@@ -303,9 +298,9 @@ public class ZombieScript : MonoBehaviour
                 setAnimation(ZombieAnimation.Attack, false);
             attackTimer -= Time.deltaTime;
         }
-        else if ((double) Vector3.Distance(targetIdle, transform.position) < 0.20000000298023224 || (double) walkTimer <= 0.0)
+        else if (Vector3.Distance(targetIdle, transform.position) < 0.2f || walkTimer <= 0f)
         {
-            if ((double) idleTimer <= 0.0)
+            if (idleTimer <= 0f)
             {
                 idleTimer = UnityEngine.Random.Range(1, 20);
                 targetIdle = spawnPosition + new Vector3(UnityEngine.Random.Range(-2f, 2f), 0.0f, UnityEngine.Random.Range(-2f, 2f));
@@ -320,7 +315,7 @@ public class ZombieScript : MonoBehaviour
             Vector3 idleTarget = targetIdle;
             idleTarget.y = transform.position.y;
             transform.LookAt(idleTarget, Vector3.up);
-            move = transform.forward * 1f;
+            move = transform.forward;
             setAnimation(ZombieAnimation.Walk, false);
             walkTimer -= Time.deltaTime;
         }
@@ -332,25 +327,25 @@ public class ZombieScript : MonoBehaviour
     {
         float velocityY = rb.velocity.y;
         Vector3 move = Vector3.zero;
-        if ((double) blockedTimer > 0.0)
+        if (blockedTimer > 0f)
         {
             setAnimation(ZombieAnimation.Damage, false);
             blockedTimer -= Time.deltaTime;
         }
         else if (targetPlayer != null)
         {
-            float magnitude = (targetPlayer.getPosition() - transform.position).magnitude;
-            Vector3 position = targetPlayer.getPosition();
-            position.y = transform.position.y;
-            transform.LookAt(position, Vector3.up);
+            float distance = (targetPlayer.getPosition() - transform.position).magnitude;
+            Vector3 lookTarget = targetPlayer.getPosition();
+            lookTarget.y = transform.position.y;
+            transform.LookAt(lookTarget, Vector3.up);
             // Same timing as the Pharao/Athlete loop, but between shots it closes only to 5. The
             // soldier therefore tends to hold a range of 5 to 7 instead of stepping into melee.
-            if ((double) magnitude > 7.0 || (double) attackTimer < 2.5 && (double) magnitude > 5.0 && (double) attackTimer > 0.0)
+            if (distance > 7f || attackTimer < 2.5f && distance > 5f && attackTimer > 0f)
             {
                 move = transform.forward * 2.5f;
                 setAnimation(ZombieAnimation.Run, false);
             }
-            else if ((double) attackTimer <= 0.0)
+            else if (attackTimer <= 0f)
             {
                 setAnimation(ZombieAnimation.Attack, true);
                 attackTimer = 3f;
@@ -361,9 +356,9 @@ public class ZombieScript : MonoBehaviour
                 setAnimation(ZombieAnimation.Attack, false);
             attackTimer -= Time.deltaTime;
         }
-        else if ((double) Vector3.Distance(targetIdle, transform.position) < 0.20000000298023224 || (double) walkTimer <= 0.0)
+        else if (Vector3.Distance(targetIdle, transform.position) < 0.2f || walkTimer <= 0f)
         {
-            if ((double) idleTimer <= 0.0)
+            if (idleTimer <= 0f)
             {
                 idleTimer = UnityEngine.Random.Range(1, 20);
                 targetIdle = spawnPosition + new Vector3(UnityEngine.Random.Range(-2f, 2f), 0.0f, UnityEngine.Random.Range(-2f, 2f));
@@ -378,7 +373,7 @@ public class ZombieScript : MonoBehaviour
             Vector3 idleTarget = targetIdle;
             idleTarget.y = transform.position.y;
             transform.LookAt(idleTarget, Vector3.up);
-            move = transform.forward * 1f;
+            move = transform.forward;
             setAnimation(ZombieAnimation.Walk, false);
             walkTimer -= Time.deltaTime;
         }
@@ -386,83 +381,83 @@ public class ZombieScript : MonoBehaviour
         rb.velocity = move;
     }
 
-    private IEnumerator hitPlayer(IPlayer pl)
+    private IEnumerator hitPlayer(IPlayer player)
     {
         // The 0.3 s delay lines the damage up with the swing animation. The attack is not
         // re-checked for distance afterwards.
-        yield return (object) new WaitForSeconds(0.3f);
-        Debug.Log((object) "HIT!");
+        yield return new WaitForSeconds(0.3f);
+        Debug.Log("HIT!");
         if (type == ZombieTypes.Clown)
         {
             // This is a 50 % chance to shock. The damage range's upper bound is exclusive: a level
             // 2 clown deals 0..19.
             bool shock = UnityEngine.Random.Range(0, 2) == 0;
-            pl.hit(UnityEngine.Random.Range(0, level * 5 * 2), shock);
+            player.hit(UnityEngine.Random.Range(0, level * 5 * 2), shock);
             if (shock)
-                UnityEngine.Object.Destroy((UnityEngine.Object) UnityEngine.Object.Instantiate(Prefabs.current.effects_electroShock, pl.getPosition() + Vector3.up, Quaternion.identity), 2f);
+                UnityEngine.Object.Destroy(UnityEngine.Object.Instantiate(Prefabs.current.effects_electroShock, player.getPosition() + Vector3.up, Quaternion.identity), 2f);
         }
         else if (type == ZombieTypes.Athlete)
-            pl.hit(UnityEngine.Random.Range(0, level * 5 * 2), false);
+            player.hit(UnityEngine.Random.Range(0, level * 5 * 2), false);
         else if (type == ZombieTypes.Chainsaw)
-            pl.hit(UnityEngine.Random.Range(0, level * 5 * 4), false);
+            player.hit(UnityEngine.Random.Range(0, level * 5 * 4), false);
         else if (type == ZombieTypes.Pharao)
-            pl.hit(UnityEngine.Random.Range(0, level * 5), false);
+            player.hit(UnityEngine.Random.Range(0, level * 5), false);
         else
-            pl.hit(UnityEngine.Random.Range(0, level * 5), false);
+            player.hit(UnityEngine.Random.Range(0, level * 5), false);
     }
 
-    private IEnumerator hitPlayer_Soldier(IPlayer pl)
+    private IEnumerator hitPlayer_Soldier(IPlayer player)
     {
-        yield return (object) new WaitForSeconds(0.1f);
-        pl.hit(UnityEngine.Random.Range(0, level * 5), false);
+        yield return new WaitForSeconds(0.1f);
+        player.hit(UnityEngine.Random.Range(0, level * 5), false);
         // The muzzle effect spawns one unit ahead of and one unit above the zombie's origin.
-        GameObject gameObject = UnityEngine.Object.Instantiate(Prefabs.current.effects_gunBurst, ((Component) this).transform.position + ((Component) this).transform.forward + ((Component) this).transform.up, ((Component) this).transform.rotation);
-        UnityEngine.Object.Destroy((UnityEngine.Object) gameObject, 0.5f);
+        GameObject burst = UnityEngine.Object.Instantiate(Prefabs.current.effects_gunBurst, transform.position + transform.forward + transform.up, transform.rotation);
+        UnityEngine.Object.Destroy(burst, 0.5f);
     }
 
-    private IEnumerator hitPlayer_pharao(IPlayer pl)
+    private IEnumerator hitPlayer_pharao(IPlayer player)
     {
-        yield return (object) new WaitForSeconds(0.3f);
+        yield return new WaitForSeconds(0.3f);
         if (targetPlayer != null)
         {
-            GameObject temp = UnityEngine.Object.Instantiate(Prefabs.current.effects_pharaoBurst);
-            temp.transform.position = ((Component) this).transform.position + Vector3.up;
-            temp.transform.rotation = ((Component) this).transform.rotation;
-            UnityEngine.Object.Destroy((UnityEngine.Object) temp, 2f);
-            Ray ray = new Ray(((Component) this).transform.position + Vector3.up, ((Component) this).transform.forward);
-            this.StartCoroutine(this.hitPlayer_pharao_hit(this.targetPlayer, ray));
+            GameObject burst = UnityEngine.Object.Instantiate(Prefabs.current.effects_pharaoBurst);
+            burst.transform.position = transform.position + Vector3.up;
+            burst.transform.rotation = transform.rotation;
+            UnityEngine.Object.Destroy(burst, 2f);
+            Ray ray = new Ray(transform.position + Vector3.up, transform.forward);
+            StartCoroutine(hitPlayer_pharao_hit(targetPlayer, ray));
         }
     }
 
-    private IEnumerator hitPlayer_athlete(IPlayer pl)
+    private IEnumerator hitPlayer_athlete(IPlayer player)
     {
-        yield return (object) new WaitForSeconds(0.3f);
+        yield return new WaitForSeconds(0.3f);
         if (targetPlayer != null)
         {
-            if ((double) Vector3.Distance(targetPlayer.getPosition(), ((Component) this).transform.position) < 1.2000000476837158)
+            if (Vector3.Distance(targetPlayer.getPosition(), transform.position) < 1.2f)
             {
-                pl.hit(UnityEngine.Random.Range(0, level * 5 * 2), false);
+                player.hit(UnityEngine.Random.Range(0, level * 5 * 2), false);
                 // A melee hit shortens the remaining cooldown to 0.7 s. Out of melee range, a ball
                 // is thrown from just right of the chest instead.
                 attackTimer = 0.7f;
             }
             else
             {
-                BasketballScript component = UnityEngine.Object.Instantiate(Prefabs.current.zombie_Ball).GetComponent<BasketballScript>();
-                component.Setup(((Component) this).transform.position + Vector3.up + ((Component) this).transform.right * 0.5f, pl, UnityEngine.Random.Range(0, level * 5 * 2));
+                BasketballScript ball = UnityEngine.Object.Instantiate(Prefabs.current.zombie_Ball).GetComponent<BasketballScript>();
+                ball.Setup(transform.position + Vector3.up + transform.right * 0.5f, player, UnityEngine.Random.Range(0, level * 5 * 2));
             }
         }
     }
 
-    private IEnumerator hitPlayer_pharao_hit(IPlayer pl, Ray ray)
+    private IEnumerator hitPlayer_pharao_hit(IPlayer player, Ray ray)
     {
-        yield return (object) new WaitForSeconds(0.3f);
+        yield return new WaitForSeconds(0.3f);
         RaycastHit hit;
         // The ray was fixed 0.3 s before this, when the burst spawned. The hit counts only if the
         // first collider within 12 m on the Default or Player layers is tagged "Player", so level
         // geometry on the Default layer can block the shot.
-        if (Physics.Raycast(ray, out hit, 12f, LayerMask.GetMask("Default", "Player")) && ((Component) hit.collider).gameObject.tag == "Player")
-            pl.hit(UnityEngine.Random.Range(0, level * 5 * 3), false);
+        if (Physics.Raycast(ray, out hit, 12f, LayerMask.GetMask("Default", "Player")) && hit.collider.gameObject.tag == "Player")
+            player.hit(UnityEngine.Random.Range(0, level * 5 * 3), false);
     }
 
     public void hit(float damage, bool numb, bool critical)
@@ -475,18 +470,18 @@ public class ZombieScript : MonoBehaviour
             // Same rule as the weapon overload: a critical sets health to 0 regardless of damage.
             health = 0.0f;
         }
-        if (health <= 0.0)
+        if (health <= 0)
         {
-            ((Collider) ((Component) this).gameObject.GetComponent<CapsuleCollider>()).enabled = false;
-            ((Collider) ((Component) this).gameObject.GetComponent<SphereCollider>()).enabled = false;
-            UnityEngine.Object.Destroy((UnityEngine.Object) rb);
+            gameObject.GetComponent<CapsuleCollider>().enabled = false;
+            gameObject.GetComponent<SphereCollider>().enabled = false;
+            UnityEngine.Object.Destroy(rb);
             audio_death.Play();
             setAnimation(ZombieAnimation.Death, true);
             // This overload always adds to SharedXP and grants no loot or quest progress.
             lock (LANMultiplayerScript.SharedXPLock) LANMultiplayerScript.SharedXP += level;
             if (GameScript.currentLevelZombies.ContainsKey(id))
                 GameScript.currentLevelZombies.Remove(id);
-            UnityEngine.Object.Destroy((UnityEngine.Object) ((Component) this).gameObject, 5f);
+            UnityEngine.Object.Destroy(gameObject, 5f);
         }
         else
         {
@@ -502,9 +497,9 @@ public class ZombieScript : MonoBehaviour
     {
         float damage = weapon.GetDamage();
         if (weapon.isGun)
-            damage *= (float) (1.0 + (double) PlayerProfile.current.skill_guns * 0.05000000074505806);
+            damage *= (float) (1.0 + PlayerProfile.current.skill_guns * 0.05000000074505806);
         else
-            damage *= (float) (1.0 + (double) PlayerProfile.current.skill_melee * 0.05000000074505806);
+            damage *= (float) (1.0 + PlayerProfile.current.skill_melee * 0.05000000074505806);
         // The int Random.Range is 1..100 inclusive, so a chance of 0 never procs and 100 always
         // does.
         bool knockOut = UnityEngine.Random.Range(1, 101) <= weapon.GetChance_KnockOut();
@@ -547,12 +542,12 @@ public class ZombieScript : MonoBehaviour
                 health = 0.0f;
             if (health <= 0)
             {
-                ((Collider) ((Component) this).gameObject.GetComponent<CapsuleCollider>()).enabled = false;
-                ((Collider) ((Component) this).gameObject.GetComponent<SphereCollider>()).enabled = false;
+                gameObject.GetComponent<CapsuleCollider>().enabled = false;
+                gameObject.GetComponent<SphereCollider>().enabled = false;
                 // Update returns early once health is at or below 0, so the destroyed Rigidbody is
                 // never read again. The object lives 5 more seconds so the death sound and
                 // animation can finish.
-                UnityEngine.Object.Destroy((UnityEngine.Object) rb);
+                UnityEngine.Object.Destroy(rb);
                 audio_death.Play();
                 setAnimation(ZombieAnimation.Death, true);
                 LootBoxScript.LootZombie(transform.position);
@@ -562,7 +557,7 @@ public class ZombieScript : MonoBehaviour
                     GuiScript.current.ShowAlert("LEVEL UP!");
                 if (questID >= 0)
                 {
-                    Quest quest = (Quest) null;
+                    Quest quest = null;
                     // If several active quests share questID, the last match wins. Only step 0 is
                     // advanced.
                     foreach (Quest activeQuest in PlayerProfile.current.activeQuests)
@@ -587,7 +582,7 @@ public class ZombieScript : MonoBehaviour
                 }
                 if (GameScript.currentLevelZombies.ContainsKey(id))
                     GameScript.currentLevelZombies.Remove(id);
-                UnityEngine.Object.Destroy((UnityEngine.Object) ((Component) this).gameObject, 5f);
+                UnityEngine.Object.Destroy(gameObject, 5f);
             }
             else
             {
@@ -605,15 +600,15 @@ public class ZombieScript : MonoBehaviour
     /// </summary>
     public static Transform Search(Transform target, string name)
     {
-        if (((UnityEngine.Object) target).name == name)
+        if (target.name == name)
             return target;
         for (int index = 0; index < target.childCount; ++index)
         {
-            Transform found = ZombieScript.Search(target.GetChild(index), name);
-            if ((UnityEngine.Object) found != (UnityEngine.Object) null)
+            Transform found = Search(target.GetChild(index), name);
+            if (found != null)
                 return found;
         }
-        return (Transform) null;
+        return null;
     }
 
     public void setAnimation(ZombieAnimation charAnim, bool forceRestart = false)
@@ -622,7 +617,7 @@ public class ZombieScript : MonoBehaviour
         // Default and Soldier use an Animator, and other types use legacy Animation, as chosen in
         // Start. Animator state names are the lowercased enum name, with random variant suffixes
         // attack1-2, death1-3 and idle1-3.
-        if ((UnityEngine.Object) anim != (UnityEngine.Object) null)
+        if (anim != null)
         {
             if (forceRestart)
             {
