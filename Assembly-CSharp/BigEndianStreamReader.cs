@@ -4,34 +4,32 @@ using System.IO;
 
 public class BigEndianStreamWriter {
 
-    private Stream s = null;
+    private Stream stream = null;
 
     public BigEndianStreamWriter(Stream stream) {
-        s = stream;
+        this.stream = stream;
     }
 
     public void Write(int value) {
         if (BitConverter.IsLittleEndian) {
-            var i = BitConverter.GetBytes(value);
-            var bytes = i.Reverse().ToArray();
-            s.Write(bytes, 0, bytes.Length);
+            var bytes = BitConverter.GetBytes(value).Reverse().ToArray();
+            stream.Write(bytes, 0, bytes.Length);
         }
         else {
             var bytes = BitConverter.GetBytes(value);
-            s.Write(bytes, 0, bytes.Length);
+            stream.Write(bytes, 0, bytes.Length);
         }
 
     }
     
     public void Write(float value) {
         if (BitConverter.IsLittleEndian) {
-            var i = BitConverter.GetBytes(value);
-            var bytes = i.Reverse().ToArray();
-            s.Write(bytes, 0, bytes.Length);
+            var bytes = BitConverter.GetBytes(value).Reverse().ToArray();
+            stream.Write(bytes, 0, bytes.Length);
         }
         else {
             var bytes = BitConverter.GetBytes(value);
-            s.Write(bytes, 0, bytes.Length);
+            stream.Write(bytes, 0, bytes.Length);
         }
     }
 
@@ -41,22 +39,22 @@ public class BigEndianStreamWriter {
     }
 
     public void Flush() {
-        s.Flush();
+        stream.Flush();
     }
 }
 
 public class BigEndianStreamReader {
 
-    private Stream s = null;
+    private Stream stream = null;
 
     public BigEndianStreamReader(Stream stream) {
-        s = stream;
+        this.stream = stream;
     }
 
     private void readFully(byte[] buffer) {
         int offset = 0;
         while (offset < buffer.Length) {
-            int read = s.Read(buffer, offset, buffer.Length - offset);
+            int read = stream.Read(buffer, offset, buffer.Length - offset);
             if (read <= 0) throw new EndOfStreamException();
             offset += read;
         }

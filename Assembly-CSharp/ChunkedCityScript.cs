@@ -94,8 +94,8 @@ public class ChunkedCityScript : MonoBehaviour
         return subLevels;
     }
 
-    public Chunk getChunk(int x, int y) {
-        return chunks[x, y];
+    public Chunk getChunk(int x, int z) {
+        return chunks[x, z];
     }
 
 
@@ -114,14 +114,14 @@ public class ChunkedCityScript : MonoBehaviour
 
             // A fixed seed makes the whole city layout, and so every sub-level ID, the same on
             // every run.
-            UnityEngine.Random.InitState(0);
+            Random.InitState(0);
             // Loop counters are bytes, so SIZE must stay below 256 or the loops never end.
             for (byte x = 0; x < SIZE; x++) {
                 for (byte z = 0; z < SIZE; z++) {
                     // Red above 0.5 picks fields from the lower range; otherwise they come from
                     // the last five field prefabs.
-                    bool b = (cityIndex.GetPixel(x, z).r > 0.5f);
-                    if (b) {
+                    bool isRed = (cityIndex.GetPixel(x, z).r > 0.5f);
+                    if (isRed) {
                         chunks[x, z] = new Chunk {
                             x = x,
                             z = z,
@@ -255,30 +255,30 @@ public class ChunkedCityScript : MonoBehaviour
 
                             // Base ID for this chunk's fields; must match the IDs from
                             // checkFieldLevel and Chunk.GetFieldID.
-                            int ci = cx * 1000 + cz * 10;
+                            int baseFieldID = cx * 1000 + cz * 10;
 
                             if (c.type == ChunkType.Default) {
 
                                 GameObject f1 = Instantiate(fieldPrefabs[c.fieldType1], go.transform);
                                 f1.transform.localPosition = new Vector3(10, 0, 10);
                                 f1.transform.localRotation = Quaternion.Euler(0, 0 * 90, 0);
-                                f1.GetComponent<FieldScript>().setLevelID(ci);
+                                f1.GetComponent<FieldScript>().setLevelID(baseFieldID);
 
 
                                 GameObject f2 = Instantiate(fieldPrefabs[c.fieldType2], go.transform);
                                 f2.transform.localPosition = new Vector3(10, 0, 50);
                                 f2.transform.localRotation = Quaternion.Euler(0, 90, 0);
-                                f2.GetComponent<FieldScript>().setLevelID(ci + 1);
+                                f2.GetComponent<FieldScript>().setLevelID(baseFieldID + 1);
 
                                 GameObject f3 = Instantiate(fieldPrefabs[c.fieldType3], go.transform);
                                 f3.transform.localPosition = new Vector3(50, 0, 50);
                                 f3.transform.localRotation = Quaternion.Euler(0, 2 * 90, 0);
-                                f3.GetComponent<FieldScript>().setLevelID(ci + 2);
+                                f3.GetComponent<FieldScript>().setLevelID(baseFieldID + 2);
 
                                 GameObject f4 = Instantiate(fieldPrefabs[c.fieldType4], go.transform);
                                 f4.transform.localPosition = new Vector3(50, 0, 10);
                                 f4.transform.localRotation = Quaternion.Euler(0, -90, 0);
-                                f4.GetComponent<FieldScript>().setLevelID(ci + 3);
+                                f4.GetComponent<FieldScript>().setLevelID(baseFieldID + 3);
 
 
                                 // Per-chunk seed so cars and boxes reappear the same after
@@ -377,8 +377,8 @@ public class Chunk {
         return x * 1000 + z * 10 + fieldIndex;
     }
     /// <summary>
-    /// Returns the ID of the first field with this type, or -1 when none has it (church and water
-    /// chunks register no sub-levels, so none of their fields has it).
+    /// Returns the ID of the first field with this type, or -1 when none has it. Church and water
+    /// chunks always give -1, as they register no sub-levels.
     /// </summary>
     public int GetFieldIDByType(int fieldType) {
         if (type != ChunkType.Default)

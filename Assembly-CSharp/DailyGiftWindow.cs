@@ -38,14 +38,14 @@ public class DailyGiftWindow : MonoBehaviour
         {
             // Duplicate entries weight the draw: medikit, flashlight and compass each come up
             // twice as often as the other items.
-            GenericItems[] t = {GenericItems.Good_Medikit,
+            GenericItems[] giftPool = {GenericItems.Good_Medikit,
                 GenericItems.Flashlight, GenericItems.Compass,
                  GenericItems.Good_Medikit,
                 GenericItems.Flashlight, GenericItems.Compass,
                 GenericItems.Canned_Food,
                 GenericItems.Syringe, GenericItems.Rifle_Ammo,  GenericItems.Pistol_Ammo, GenericItems.Shotgun_Shells};
             GenericItem itm = new GenericItem();
-            itm.item = t[UnityEngine.Random.Range(0, t.Length)];
+            itm.item = giftPool[UnityEngine.Random.Range(0, giftPool.Length)];
             item = itm;
         }
         item_icon.sprite = GuiScript.current.GetItemIcon(item);

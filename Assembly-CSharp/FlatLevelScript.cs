@@ -45,18 +45,15 @@ public class FlatLevelScript : MonoBehaviour
         instance.transform.parent = transform;
         instance.transform.position = Vector3.zero;
 
-        bool[,] map = new bool[FlatLevelScript.SIZE, FlatLevelScript.SIZE];
+        bool[,] map = new bool[SIZE, SIZE];
 
         // The entrance cell is at the middle of row 0.
-        int x = MIDDLE;
-        int y = 0;
-
-        map[x, y] = true;
+        map[MIDDLE, 0] = true;
 
         // Between 2 and 5 rows; each row is the middle cell plus at most one cell to each side
         // (Range(0,2) gives 0 or 1).
-        int n = Random.Range(2, 6);
-        for (int i = 0; i < n; i++) {
+        int rowCount = Random.Range(2, 6);
+        for (int i = 0; i < rowCount; i++) {
             map[MIDDLE, i] = true;
 
             int left = Random.Range(0, 2);
@@ -71,8 +68,8 @@ public class FlatLevelScript : MonoBehaviour
 
         GameObject spawnCell = null;
 
-        for (int fx = 0; fx < FlatLevelScript.SIZE; fx++) {
-            for (int fy = 0; fy < FlatLevelScript.SIZE; fy++) {
+        for (int fx = 0; fx < SIZE; fx++) {
+            for (int fy = 0; fy < SIZE; fy++) {
                 if (map[fx, fy]) {
                     GameObject cell = Instantiate(prefab_Floor, instance.transform);
                     cell.transform.position = getCellPos(fx, fy);
@@ -103,38 +100,38 @@ public class FlatLevelScript : MonoBehaviour
                 if (q.targetLevel == PlayerProfile.current.worldLevel) {
                     if (q.questStep == 0) {
                         if (q.type == QuestType.FindPerson || q.type == QuestType.BringItem) {
-                            GameObject queststep = Instantiate(Prefabs.current.npc, spawnCell.transform);
+                            GameObject questTarget = Instantiate(Prefabs.current.npc, spawnCell.transform);
 
-                            queststep.transform.localPosition = new Vector3(Random.Range(-1.5f, 1.5f), 0f, Random.Range(-3f, 3f));
-                            queststep.transform.rotation = Quaternion.Euler(0, 180, 0);
+                            questTarget.transform.localPosition = new Vector3(Random.Range(-1.5f, 1.5f), 0f, Random.Range(-3f, 3f));
+                            questTarget.transform.rotation = Quaternion.Euler(0, 180, 0);
 
-                            NpcScript ns = queststep.GetComponent<NpcScript>();
-                            ns.SetID(q.id);
-                            ns.npcType = NpcTypes.Quest;
+                            NpcScript npcScript = questTarget.GetComponent<NpcScript>();
+                            npcScript.SetID(q.id);
+                            npcScript.npcType = NpcTypes.Quest;
 
                         } else if (q.type == QuestType.KillZombie) {
-                            GameObject queststep;
+                            GameObject questTarget;
                             if (q.questParameterInt == 0) {
                                 // Zombie prefab indices 0-4 and 5-9 are chosen by
                                 // questParameterInt; zombies needs at least 10 entries.
-                                queststep = Instantiate(Prefabs.current.zombies[Random.Range(0, 5)], spawnCell.transform);
+                                questTarget = Instantiate(Prefabs.current.zombies[Random.Range(0, 5)], spawnCell.transform);
                             } else {
-                                queststep = Instantiate(Prefabs.current.zombies[Random.Range(5, 10)], spawnCell.transform);
+                                questTarget = Instantiate(Prefabs.current.zombies[Random.Range(5, 10)], spawnCell.transform);
                             }
 
-                            queststep.transform.localPosition = new Vector3(Random.Range(-2f, 2f), 0, Random.Range(-2f, 2f));
-                            queststep.transform.localRotation = Quaternion.identity;
+                            questTarget.transform.localPosition = new Vector3(Random.Range(-2f, 2f), 0, Random.Range(-2f, 2f));
+                            questTarget.transform.localRotation = Quaternion.identity;
 
-                            queststep.GetComponent<ZombieScript>().questID = q.id;
-                            queststep.GetComponent<ZombieScript>().level = PlayerProfile.current.playerLevel;
+                            questTarget.GetComponent<ZombieScript>().questID = q.id;
+                            questTarget.GetComponent<ZombieScript>().level = PlayerProfile.current.playerLevel;
 
                         } else if (q.type == QuestType.FindItem) {
-                            GameObject queststep = Instantiate(Prefabs.current.lootbox_quest, spawnCell.transform);
+                            GameObject questTarget = Instantiate(Prefabs.current.lootbox_quest, spawnCell.transform);
 
-                            queststep.transform.localPosition = new Vector3(Random.Range(-2.5f, 2.5f), 0, Random.Range(-2.5f, 2.5f));
-                            queststep.transform.localRotation = Quaternion.identity;
+                            questTarget.transform.localPosition = new Vector3(Random.Range(-2.5f, 2.5f), 0, Random.Range(-2.5f, 2.5f));
+                            questTarget.transform.localRotation = Quaternion.identity;
 
-                            queststep.GetComponent<LootBoxScript>().questID = q.id;
+                            questTarget.GetComponent<LootBoxScript>().questID = q.id;
                         
                         }
                     }
@@ -179,7 +176,7 @@ public class FlatLevelScript : MonoBehaviour
     /// Outside the grid counts as wall, except directly below the middle entrance cell.
     /// </summary>
     bool hasWall(bool[,] map, int x, int y) {
-        if (x < 0 || x >= FlatLevelScript.SIZE || y >= FlatLevelScript.SIZE) {
+        if (x < 0 || x >= SIZE || y >= SIZE) {
             return true;
         }
 

@@ -2,12 +2,12 @@ using UnityEngine;
 
 public class FlickeringLightScript : MonoBehaviour
 {
-    Light l;
+    Light flickerLight;
 
     float timer = 1;
 
     void Start() {
-        l = GetComponent<Light>();
+        flickerLight = GetComponent<Light>();
     }
 
     /// <summary>
@@ -17,8 +17,8 @@ public class FlickeringLightScript : MonoBehaviour
         timer -= Time.deltaTime;
 
         if (timer < 0) {
-            l.enabled = !l.enabled;
-            if (l.enabled) {
+            flickerLight.enabled = !flickerLight.enabled;
+            if (flickerLight.enabled) {
                 timer = Random.Range(0f, 50f) / 20f;
             } else {
                 timer = Random.Range(0f, 10f) / 50f;

@@ -66,10 +66,10 @@ public class InventoryWindowScript : MonoBehaviour {
         label_level.text = PlayerProfile.current.playerLevel.ToString();
         // Progress is the share of XP gained between this level's threshold and the next, e.g.
         // thresholds 100 and 200 with 150 xp shows 50.0%.
-        double n = GameMath.GetRequiredXP(PlayerProfile.current.playerLevel);
-        double n1 = GameMath.GetRequiredXP(PlayerProfile.current.playerLevel + 1);
-        double ns = PlayerProfile.current.xp;
-        label_nextLevel.text = Localizer.label_nextlevel + ": "+(100 * (ns - n) / (n1 - n)).ToString("0.0")+"%";
+        double levelXP = GameMath.GetRequiredXP(PlayerProfile.current.playerLevel);
+        double nextLevelXP = GameMath.GetRequiredXP(PlayerProfile.current.playerLevel + 1);
+        double xp = PlayerProfile.current.xp;
+        label_nextLevel.text = Localizer.label_nextlevel + ": "+(100 * (xp - levelXP) / (nextLevelXP - levelXP)).ToString("0.0")+"%";
         label_money.text = PlayerProfile.current.money.ToString()+" $";
         label_ammo_pistol.text = PlayerProfile.current.ammo_pistol.ToString();
         label_ammo_shotgun.text = PlayerProfile.current.ammo_shotgun.ToString();
@@ -152,9 +152,9 @@ public class InventoryWindowScript : MonoBehaviour {
             details_text.text = gen.GetDescription();
             // Only these consumables get a Use button, and Click_Details_Equip must handle the
             // same set.
-            GenericItems[] used = {GenericItems.Normal_Medikit, GenericItems.Good_Medikit, GenericItems.Bandage, GenericItems.Medicine,
+            GenericItems[] usableItems = {GenericItems.Normal_Medikit, GenericItems.Good_Medikit, GenericItems.Bandage, GenericItems.Medicine,
                                       GenericItems.Canned_Food, GenericItems.Tinned_Fish, GenericItems.Pills, GenericItems.Syringe, GenericItems.Water_Bottle,GenericItems.Lemonade};
-            details_button_use.SetActive(used.Contains(gen.item));
+            details_button_use.SetActive(usableItems.Contains(gen.item));
             details_button_use.GetComponentInChildren<Text>(true).text = Localizer.btn_use;
         }
         window_details.SetActive(true);

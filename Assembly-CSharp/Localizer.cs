@@ -555,24 +555,24 @@ public class Localizer
         if (Application.systemLanguage == SystemLanguage.German)
         {
             string answer;
-            int smalltalkChance1 = UnityEngine.Random.Range(0, 4);
+            int smalltalkChance = UnityEngine.Random.Range(0, 4);
 
-            if (smalltalkChance1 == 0)
+            if (smalltalkChance == 0)
                 answer = "Schon ein riesen Haufen Mist, in dem wir hier sitzen, nicht wahr?";
-            else if (smalltalkChance1 == 1)
+            else if (smalltalkChance == 1)
                 answer = "Wäre ich doch nur zu Hause geblieben.";
-            else if (smalltalkChance1 == 2)
+            else if (smalltalkChance == 2)
                 answer = "Ich hoffe, das alles ist bald vorbei.";
             else
                 answer = "Da draußen ist ja die Hölle los.";
 
-            smalltalkChance1 = UnityEngine.Random.Range(0, 4);
+            smalltalkChance = UnityEngine.Random.Range(0, 4);
 
-            if (smalltalkChance1 == 0)
+            if (smalltalkChance == 0)
                 answer += " Ich hab viel zu viel Angst da raus zu gehen.";
-            else if (smalltalkChance1 == 1)
+            else if (smalltalkChance == 1)
                 answer += " Aber was soll's, hier drinnen bin ich erstmal sicher.";
-            else if (smalltalkChance1 == 2)
+            else if (smalltalkChance == 2)
                 answer += " Manche sagen ja, das ist das Ende.";
             else
                 answer += " Man sollte in diesen Tagen gut bewaffnet sein.";
@@ -582,24 +582,24 @@ public class Localizer
         else
         {
             string answer;
-            int smalltalkChance1 = UnityEngine.Random.Range(0, 4);
+            int smalltalkChance = UnityEngine.Random.Range(0, 4);
 
-            if (smalltalkChance1 == 0)
+            if (smalltalkChance == 0)
                 answer = "It's a big pile of crap we're sitting in, isn't it?";
-            else if (smalltalkChance1 == 1)
+            else if (smalltalkChance == 1)
                 answer = "I wish I'd stayed home.";
-            else if (smalltalkChance1 == 2)
+            else if (smalltalkChance == 2)
                 answer = "I hope this will all be over soon.";
             else
                 answer = "Hell's breaking loose out there.";
 
-            smalltalkChance1 = UnityEngine.Random.Range(0, 4);
+            smalltalkChance = UnityEngine.Random.Range(0, 4);
 
-            if (smalltalkChance1 == 0)
+            if (smalltalkChance == 0)
                 answer += " I'm too scared to go out there.";
-            else if (smalltalkChance1 == 1)
+            else if (smalltalkChance == 1)
                 answer += " But what the hell, I'm safe in here for now.";
-            else if (smalltalkChance1 == 2)
+            else if (smalltalkChance == 2)
                 answer += " Some say, it's all over.";
             else
                 answer += " You should be well armed these days.";

@@ -224,23 +224,23 @@ public static class MasterServer
 			if (ok) {
 				string line = server.Reader.ReadLine ();
 				while (line != "END") {
-					var p = line.Split ('|');
-					NetworkPlayerInfo i = new NetworkPlayerInfo ();
-					i.id = int.Parse (p [0]);
-					i.head = int.Parse (p [1]);
-					i.level = int.Parse (p [2]);
-					i.name = p [3];
-					info.Players.Add (i);
+					var fields = line.Split ('|');
+					NetworkPlayerInfo player = new NetworkPlayerInfo ();
+					player.id = int.Parse (fields [0]);
+					player.head = int.Parse (fields [1]);
+					player.level = int.Parse (fields [2]);
+					player.name = fields [3];
+					info.Players.Add (player);
 					line = server.Reader.ReadLine ();
 				}
 				line = server.Reader.ReadLine ();
 				while (line != "END") {
-					MultiplayerInvitation i = new MultiplayerInvitation ();
-					var p = line.Split ('|');
-					i.name = p [0];
-					i.hostAddress = p [1];
-					i.roomID = p [2];
-					info.Invitations.Add (i);
+					MultiplayerInvitation invitation = new MultiplayerInvitation ();
+					var fields = line.Split ('|');
+					invitation.name = fields [0];
+					invitation.hostAddress = fields [1];
+					invitation.roomID = fields [2];
+					info.Invitations.Add (invitation);
 					line = server.Reader.ReadLine ();
 				}
 			}
@@ -303,14 +303,14 @@ public class MultiplayerInvitation{
 
 public class OnlineInfo{
 	private System.Collections.Generic.List<NetworkPlayerInfo> players = new System.Collections.Generic.List<NetworkPlayerInfo>();
-	private System.Collections.Generic.List<MultiplayerInvitation> invitation = new System.Collections.Generic.List<MultiplayerInvitation>();
+	private System.Collections.Generic.List<MultiplayerInvitation> invitations = new System.Collections.Generic.List<MultiplayerInvitation>();
 
 	public System.Collections.Generic.List<NetworkPlayerInfo> Players{
 		get{ return players; }
 	}
 
 	public System.Collections.Generic.List<MultiplayerInvitation> Invitations{
-		get{ return invitation; }
+		get{ return invitations; }
 	}
 }
 

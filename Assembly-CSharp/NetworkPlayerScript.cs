@@ -27,8 +27,8 @@ public class NetworkPlayerScript : MonoBehaviour, IPlayer {
 	public int headType;
 	public int bodyType;
 
-	public void setTargetPostition(Vector3 z){
-		targetPosition = z;
+	public void setTargetPostition(Vector3 position){
+		targetPosition = position;
 	}
 
 	public void setTargetZombie(ZombieScript z){

@@ -134,9 +134,9 @@ public class NpcDialogWindow : MonoBehaviour
 			Debug.Log ("TARGETLEVEL: " + quest.targetLevel);
 			// targetLevel indexes the city's sub-levels; the chunk coordinates give the address
 			// shown to the player.
-			SubLevel sl = GameScript.current.level_city.GetComponent<ChunkedCityScript>().getSubLevels()[quest.targetLevel];
+			SubLevel subLevel = GameScript.current.level_city.GetComponent<ChunkedCityScript>().getSubLevels()[quest.targetLevel];
             
-            string address = MapScript.GetChunkAddress(sl.cX, sl.cZ);
+            string address = MapScript.GetChunkAddress(subLevel.cX, subLevel.cZ);
 
 			text.text = Localizer.Quest_GenerateAcceptAnswer(PlayerProfile.current.name, address);
 

@@ -46,15 +46,15 @@ public class PlayerProfileScript : MonoBehaviour
         hasLargeMedikit = false;
         hasWater = false;
         hasLemonade = false;
-        foreach (var m in PlayerProfile.current.inventory)
+        foreach (var item in PlayerProfile.current.inventory)
         {
-            if (m != null)
+            if (item != null)
             {
-                if (m.ItemType == InventoryItemType.Generic)
+                if (item.ItemType == InventoryItemType.Generic)
                 {
                     // This cast relies on every item reporting InventoryItemType.Generic being a
                     // GenericItem.
-                    GenericItem generic = (GenericItem)m;
+                    GenericItem generic = (GenericItem)item;
 
                     if (generic.item == GenericItems.Compass)
                         hasCompass = true;
@@ -252,19 +252,19 @@ public class PlayerProfile
 			for (int i = 0; i < inventory.Length; i++)
 				inventory[i] = null;
 			
-			foreach (System.Xml.XmlElement m in document.GetElementsByTagName("weapon"))
+			foreach (System.Xml.XmlElement element in document.GetElementsByTagName("weapon"))
             {
-                int index = int.Parse(m.GetAttribute("index"));
+                int index = int.Parse(element.GetAttribute("index"));
 
 				var weapon = new Weapon();
-				weapon.chance_Critical = int.Parse(m.GetAttribute("chance_Critical"));
-				weapon.chance_KnockOut = int.Parse(m.GetAttribute("chance_KnockOut"));
-				weapon.maxDamage = int.Parse(m.GetAttribute("maxDamage"));
-				weapon.minDamage = int.Parse(m.GetAttribute("minDamage"));
-				weapon.minLevel = int.Parse(m.GetAttribute("minLevel"));
-				weapon.name = m.GetAttribute("name");
-				weapon.type = (Weapons)int.Parse(m.GetAttribute("type"));
-				weapon.upgradeLevel = int.Parse(m.GetAttribute("upgradeLevel"));
+				weapon.chance_Critical = int.Parse(element.GetAttribute("chance_Critical"));
+				weapon.chance_KnockOut = int.Parse(element.GetAttribute("chance_KnockOut"));
+				weapon.maxDamage = int.Parse(element.GetAttribute("maxDamage"));
+				weapon.minDamage = int.Parse(element.GetAttribute("minDamage"));
+				weapon.minLevel = int.Parse(element.GetAttribute("minLevel"));
+				weapon.name = element.GetAttribute("name");
+				weapon.type = (Weapons)int.Parse(element.GetAttribute("type"));
+				weapon.upgradeLevel = int.Parse(element.GetAttribute("upgradeLevel"));
 				
 				// An index outside 0 to 23 throws. A duplicate index is overwritten by whichever
 				// entry comes later.
@@ -273,39 +273,39 @@ public class PlayerProfile
 
 			// Generic items are applied after weapons, so a generic entry wins over a weapon
 			// stored at the same index.
-			foreach (System.Xml.XmlElement m in document.GetElementsByTagName("generic"))
+			foreach (System.Xml.XmlElement element in document.GetElementsByTagName("generic"))
 			{
-				int index = int.Parse(m.GetAttribute("index"));
+				int index = int.Parse(element.GetAttribute("index"));
 				var generic = new GenericItem();
-				generic.item = (GenericItems)int.Parse(m.GetAttribute("item"));
+				generic.item = (GenericItems)int.Parse(element.GetAttribute("item"));
 				
 				inventory[index] = generic;
 			}
 
-			foreach (System.Xml.XmlElement m in document.GetElementsByTagName("activequest"))
+			foreach (System.Xml.XmlElement element in document.GetElementsByTagName("activequest"))
 			{
 				var quest = new Quest();
-				quest.id = int.Parse(m.GetAttribute("id"));
-				quest.type = (QuestType)int.Parse(m.GetAttribute("type"));
-				quest.ownerLevel = int.Parse(m.GetAttribute("ownerLevel"));
-				quest.questParameterInt = int.Parse(m.GetAttribute("questParameterInt"));
-				quest.questParameterString = m.GetAttribute("questParameterString");
-				quest.questStep = int.Parse(m.GetAttribute("questStep"));
-				quest.storyStep = int.Parse(m.GetAttribute("storyStep"));
-				quest.rewardMoney = int.Parse(m.GetAttribute("rewardMoney"));
-				quest.targetLevel = int.Parse(m.GetAttribute("targetLevel"));
-				quest.title = m.GetAttribute("title");
-				quest.story = m.GetAttribute("story");
+				quest.id = int.Parse(element.GetAttribute("id"));
+				quest.type = (QuestType)int.Parse(element.GetAttribute("type"));
+				quest.ownerLevel = int.Parse(element.GetAttribute("ownerLevel"));
+				quest.questParameterInt = int.Parse(element.GetAttribute("questParameterInt"));
+				quest.questParameterString = element.GetAttribute("questParameterString");
+				quest.questStep = int.Parse(element.GetAttribute("questStep"));
+				quest.storyStep = int.Parse(element.GetAttribute("storyStep"));
+				quest.rewardMoney = int.Parse(element.GetAttribute("rewardMoney"));
+				quest.targetLevel = int.Parse(element.GetAttribute("targetLevel"));
+				quest.title = element.GetAttribute("title");
+				quest.story = element.GetAttribute("story");
 				
 				var weapon = new Weapon();
-				weapon.chance_Critical = int.Parse(m.GetAttribute("rewardWeapon_chance_Critical"));
-				weapon.chance_KnockOut = int.Parse(m.GetAttribute("rewardWeapon_chance_KnockOut"));
-				weapon.maxDamage = int.Parse(m.GetAttribute("rewardWeapon_maxDamage"));
-				weapon.minDamage = int.Parse(m.GetAttribute("rewardWeapon_minDamage"));
-				weapon.minLevel = int.Parse(m.GetAttribute("rewardWeapon_minLevel"));
-				weapon.name = m.GetAttribute("rewardWeapon_name");
-				weapon.type = (Weapons)int.Parse(m.GetAttribute("rewardWeapon_type"));
-				weapon.upgradeLevel = int.Parse(m.GetAttribute("rewardWeapon_upgradeLevel"));
+				weapon.chance_Critical = int.Parse(element.GetAttribute("rewardWeapon_chance_Critical"));
+				weapon.chance_KnockOut = int.Parse(element.GetAttribute("rewardWeapon_chance_KnockOut"));
+				weapon.maxDamage = int.Parse(element.GetAttribute("rewardWeapon_maxDamage"));
+				weapon.minDamage = int.Parse(element.GetAttribute("rewardWeapon_minDamage"));
+				weapon.minLevel = int.Parse(element.GetAttribute("rewardWeapon_minLevel"));
+				weapon.name = element.GetAttribute("rewardWeapon_name");
+				weapon.type = (Weapons)int.Parse(element.GetAttribute("rewardWeapon_type"));
+				weapon.upgradeLevel = int.Parse(element.GetAttribute("rewardWeapon_upgradeLevel"));
 
 				quest.rewardWeapon = weapon;
 				
@@ -314,9 +314,9 @@ public class PlayerProfile
 			
 			// The "solvedquest" tag is searched across the whole document, so it is found
 			// whichever parent element holds it.
-			foreach (System.Xml.XmlElement m in document.GetElementsByTagName("solvedquest"))
+			foreach (System.Xml.XmlElement element in document.GetElementsByTagName("solvedquest"))
 			{
-				int id = int.Parse(m.GetAttribute("id"));
+				int id = int.Parse(element.GetAttribute("id"));
 				
 				solvedQuests.Add(id);
 			}
@@ -390,42 +390,42 @@ public class PlayerProfile
             }
         }
         
-        foreach (var m in activeQuests)
+        foreach (var quest in activeQuests)
         {
             System.Xml.XmlElement questNode = document.CreateElement("activequest");
             questsNode.AppendChild(questNode);
 
-            questNode.SetAttribute("id", m.id.ToString());
-            questNode.SetAttribute("type", ((int)m.type).ToString());
+            questNode.SetAttribute("id", quest.id.ToString());
+            questNode.SetAttribute("type", ((int)quest.type).ToString());
             // A null title, story or rewardWeapon throws here and aborts the save.
-            questNode.SetAttribute("title", m.title.ToString());
-            questNode.SetAttribute("story", m.story.ToString());
-            questNode.SetAttribute("questParameterInt", m.questParameterInt.ToString());
-            questNode.SetAttribute("questParameterString", m.questParameterString);
-            questNode.SetAttribute("ownerLevel", m.ownerLevel.ToString());
-            questNode.SetAttribute("targetLevel", m.targetLevel.ToString());
-            questNode.SetAttribute("questStep", m.questStep.ToString());
-            questNode.SetAttribute("storyStep", m.storyStep.ToString());
-            questNode.SetAttribute("rewardMoney", m.rewardMoney.ToString());
+            questNode.SetAttribute("title", quest.title.ToString());
+            questNode.SetAttribute("story", quest.story.ToString());
+            questNode.SetAttribute("questParameterInt", quest.questParameterInt.ToString());
+            questNode.SetAttribute("questParameterString", quest.questParameterString);
+            questNode.SetAttribute("ownerLevel", quest.ownerLevel.ToString());
+            questNode.SetAttribute("targetLevel", quest.targetLevel.ToString());
+            questNode.SetAttribute("questStep", quest.questStep.ToString());
+            questNode.SetAttribute("storyStep", quest.storyStep.ToString());
+            questNode.SetAttribute("rewardMoney", quest.rewardMoney.ToString());
 
-            questNode.SetAttribute("rewardWeapon_type", ((int)m.rewardWeapon.type).ToString());
-            questNode.SetAttribute("rewardWeapon_name", m.rewardWeapon.name);
-            questNode.SetAttribute("rewardWeapon_minLevel", m.rewardWeapon.minLevel.ToString());
-            questNode.SetAttribute("rewardWeapon_minDamage", m.rewardWeapon.minDamage.ToString());
-            questNode.SetAttribute("rewardWeapon_maxDamage", m.rewardWeapon.maxDamage.ToString());
-            questNode.SetAttribute("rewardWeapon_upgradeLevel", m.rewardWeapon.upgradeLevel.ToString());
-            questNode.SetAttribute("rewardWeapon_chance_Critical", m.rewardWeapon.chance_Critical.ToString());
-            questNode.SetAttribute("rewardWeapon_chance_KnockOut", m.rewardWeapon.chance_KnockOut.ToString());
+            questNode.SetAttribute("rewardWeapon_type", ((int)quest.rewardWeapon.type).ToString());
+            questNode.SetAttribute("rewardWeapon_name", quest.rewardWeapon.name);
+            questNode.SetAttribute("rewardWeapon_minLevel", quest.rewardWeapon.minLevel.ToString());
+            questNode.SetAttribute("rewardWeapon_minDamage", quest.rewardWeapon.minDamage.ToString());
+            questNode.SetAttribute("rewardWeapon_maxDamage", quest.rewardWeapon.maxDamage.ToString());
+            questNode.SetAttribute("rewardWeapon_upgradeLevel", quest.rewardWeapon.upgradeLevel.ToString());
+            questNode.SetAttribute("rewardWeapon_chance_Critical", quest.rewardWeapon.chance_Critical.ToString());
+            questNode.SetAttribute("rewardWeapon_chance_KnockOut", quest.rewardWeapon.chance_KnockOut.ToString());
         }
         
-        foreach (var m in solvedQuests)
+        foreach (var questID in solvedQuests)
         {
             System.Xml.XmlElement solvedquestNode = document.CreateElement("solvedquest");
             // Solved quests are appended under <activequests>, not under <solvedquests>. The
             // loader still finds them because it searches by tag name.
             questsNode.AppendChild(solvedquestNode);
 
-            solvedquestNode.SetAttribute("id", m.ToString());
+            solvedquestNode.SetAttribute("id", questID.ToString());
         }
         
         document.Save(filename);
@@ -524,9 +524,9 @@ public class PlayerProfile
 
     public bool HasQuestOpen(int questID)
     {
-        foreach (var m in activeQuests)
+        foreach (var quest in activeQuests)
         {
-            if (m.id == questID)
+            if (quest.id == questID)
                 return true;
         }
 

@@ -10,9 +10,6 @@ using System;
 /// </summary>
 public class PlayerScript : MonoBehaviour, IPlayer
 {
-	/// <summary>
-	/// Kept for callers outside this class, since nothing in this class reads it.
-	/// </summary>
 	public const bool MORTAL = true;
 
 	/// <summary>
@@ -113,7 +110,7 @@ public class PlayerScript : MonoBehaviour, IPlayer
 			{
 				Vector3 destVector = PlayerProfile.current.activeQuests[i].GetDestinationCityCoords();
 
-				quest_dir_markers[i].transform.LookAt(PlayerProfile.current.activeQuests[i].GetDestinationCityCoords(), Vector3.up);
+				quest_dir_markers[i].transform.LookAt(destVector, Vector3.up);
 				quest_dir_markers[i].SetActive(true);
 			}
 			else
@@ -236,11 +233,11 @@ public class PlayerScript : MonoBehaviour, IPlayer
 				w = new Weapon { minDamage = 1, maxDamage = 10, type = Weapons.Batton };
             }
 
-            bool isShootingFarSotsUp = w.isGun && targetZombie != null;
+            bool isRangedAttack = w.isGun && targetZombie != null;
 
             // Guns fire from 7 units away but only at zombies; melee and looting need the player
             // within 1.2 units.
-            if (Vector3.Distance(attackNodePos, transform.position) > (isShootingFarSotsUp ? 7f : 1.2f))
+            if (Vector3.Distance(attackNodePos, transform.position) > (isRangedAttack ? 7f : 1.2f))
             {
                 if (canWalk())
                 {
@@ -357,8 +354,8 @@ public class PlayerScript : MonoBehaviour, IPlayer
 			}
 		}
 
-		// The timer keeps counting down on every branch, so it can go negative; that only means an
-		// attack is ready.
+		// The timer keeps counting down on every branch but death's, so it can go negative; that
+		// only means an attack is ready.
 		attackTimer -= Time.deltaTime;
 
 		v.y = velY;

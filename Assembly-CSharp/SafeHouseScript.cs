@@ -11,7 +11,7 @@ public class SafeHouseScript : MonoBehaviour
 	/// </summary>
 	static int enteredSafeHouseCount = 0;
 
-	GameObject instance;
+	GameObject npcContainer;
 
 	// Update is called once per frame
 	void Update()
@@ -27,15 +27,15 @@ public class SafeHouseScript : MonoBehaviour
 	{
 		// Destroying the previous container removes every NPC spawned on the last visit, so
 		// repeated reloads never stack them.
-		if (instance != null)
+		if (npcContainer != null)
 		{
-			Destroy(instance);
+			Destroy(npcContainer);
 
 		}
 
-		instance = new GameObject();
-		instance.transform.parent = transform;
-		instance.transform.position = Vector3.zero;
+		npcContainer = new GameObject();
+		npcContainer.transform.parent = transform;
+		npcContainer.transform.position = Vector3.zero;
 
 		foreach (Quest q in PlayerProfile.current.activeQuests)
 		{
@@ -43,7 +43,7 @@ public class SafeHouseScript : MonoBehaviour
 			if (q.targetLevel == PlayerProfile.current.worldLevel && q.questStep == 0)
 			{
 				if (q.type == QuestType.FindPerson || q.type == QuestType.BringItem) {
-					GameObject npcGameObject = (GameObject)Instantiate(Prefabs.current.npc, instance.transform);
+					GameObject npcGameObject = Instantiate(Prefabs.current.npc, npcContainer.transform);
 					npcGameObject.transform.localPosition = new Vector3(Random.Range(-1.5f, 1.5f), 0f, Random.Range(-3f, 3f));
 					npcGameObject.transform.rotation = Quaternion.Euler(0, 180, 0);
 

@@ -42,8 +42,8 @@ public class SubwayLevelScript : MonoBehaviour
         while (cy < SIZE - 1)
         {
             // A blocked or edge move is skipped and the loop rolls again.
-            int rnd = Random.Range(0, 3);
-            if (rnd == 0)
+            int direction = Random.Range(0, 3);
+            if (direction == 0)
             {
                 if (cells[cx, cy + 1] == false)
                 {
@@ -51,7 +51,7 @@ public class SubwayLevelScript : MonoBehaviour
                     cells[cx, cy] = true;
                 }
             }
-            else if (rnd == 1 && cx > 0)
+            else if (direction == 1 && cx > 0)
             {
                 if (cells[cx - 1, cy] == false)
                 {
@@ -59,7 +59,7 @@ public class SubwayLevelScript : MonoBehaviour
                     cells[cx, cy] = true;
                 }
             }
-            else if (rnd == 2 && cx < (SIZE - 1))
+            else if (direction == 2 && cx < (SIZE - 1))
             {
                 if (cells[cx + 1, cy] == false)
                 {
@@ -79,68 +79,68 @@ public class SubwayLevelScript : MonoBehaviour
                 if (!cells[x, y])
                     continue;
 
-                GameObject tObj = Instantiate(prefab_Floor, instance.transform);
-                tObj.transform.position = getCellPos(x, y);
+                GameObject room = Instantiate(prefab_Floor, instance.transform);
+                room.transform.position = getCellPos(x, y);
 
-                createWallIfRequired(tObj, cells, x - 1, y, -90);
-                createWallIfRequired(tObj, cells, x + 1, y, 90);
-                createWallIfRequired(tObj, cells, x, y + 1, 0);
-                createWallIfRequired(tObj, cells, x, y - 1, 180);
+                createWallIfRequired(room, cells, x - 1, y, -90);
+                createWallIfRequired(room, cells, x + 1, y, 90);
+                createWallIfRequired(room, cells, x, y + 1, 0);
+                createWallIfRequired(room, cells, x, y - 1, 180);
 
-                foreach(var each in zombieSlots)
+                foreach(var slot in zombieSlots)
                 {
                     // Rooms in the top row get special spawners instead of normal ones.
                     if (y == SIZE - 1)
                     {
-                        Instantiate(Prefabs.current.zombieSpawnerSpecial, tObj.transform).transform.localPosition = each;
+                        Instantiate(Prefabs.current.zombieSpawnerSpecial, room.transform).transform.localPosition = slot;
                     }
                     else
                     {
-                        Instantiate(Prefabs.current.zombieSpawner, tObj.transform).transform.localPosition = each;
+                        Instantiate(Prefabs.current.zombieSpawner, room.transform).transform.localPosition = slot;
                     }
                 }
 
                 if (y == SIZE - 1)
-                    specialRoom = tObj;
+                    specialRoom = room;
             }
         }
 
         // Only quests for this level that are still at step zero place targets.
         if (specialRoom != null)
         {
-            foreach (var each in PlayerProfile.current.activeQuests)
+            foreach (var quest in PlayerProfile.current.activeQuests)
             {
-                if (each.targetLevel == PlayerProfile.current.worldLevel && each.questStep == 0)
+                if (quest.targetLevel == PlayerProfile.current.worldLevel && quest.questStep == 0)
                 {
-                    if (each.type == QuestType.FindPerson || each.type == QuestType.BringItem)
+                    if (quest.type == QuestType.FindPerson || quest.type == QuestType.BringItem)
                     {
                         GameObject goNPC = Instantiate(Prefabs.current.npc, specialRoom.transform);
                         goNPC.transform.localPosition = new Vector3(Random.Range(-1.5f, 1.5f), 0, Random.Range(-3f, 3f));
                         goNPC.transform.rotation = Quaternion.Euler(0, 180, 0);
                         NpcScript script = goNPC.GetComponent<NpcScript>();
-                        script.SetID(each.id);
+                        script.SetID(quest.id);
                         script.npcType = NpcTypes.Quest;
                     }
-                    else if (each.type == QuestType.KillZombie)
+                    else if (quest.type == QuestType.KillZombie)
                     {
                         GameObject goZombie;
                         // Parameter zero picks from the first five zombie prefabs, any other value
                         // from the next five.
-                        if(each.questParameterInt == 0)
+                        if(quest.questParameterInt == 0)
                             goZombie = Instantiate(Prefabs.current.zombies[Random.Range(0, 5)], specialRoom.transform);
                         else
                             goZombie = Instantiate(Prefabs.current.zombies[Random.Range(5, 10)], specialRoom.transform);
                         goZombie.transform.localPosition = new Vector3(Random.Range(-2f, 2f), 0, Random.Range(-2f, 2f));
                         goZombie.transform.localRotation = Quaternion.identity;
-                        goZombie.GetComponent<ZombieScript>().questID = each.id;
+                        goZombie.GetComponent<ZombieScript>().questID = quest.id;
                         goZombie.GetComponent<ZombieScript>().level = PlayerProfile.current.playerLevel;
                     }
-                    else if (each.type == QuestType.FindItem)
+                    else if (quest.type == QuestType.FindItem)
                     {
                         GameObject goLootbox = Instantiate(Prefabs.current.lootbox_quest, specialRoom.transform);
                         goLootbox.transform.localPosition = new Vector3(Random.Range(-2.5f, 2.5f), 0, Random.Range(-2.5f, 2.5f));
                         goLootbox.transform.localRotation = Quaternion.identity;
-                        goLootbox.GetComponent<LootBoxScript>().questID = each.id;
+                        goLootbox.GetComponent<LootBoxScript>().questID = quest.id;
                     }
                 }
             }

@@ -151,18 +151,18 @@ public class TradeWindowScript : MonoBehaviour
     public void Click_Buy()
     {
 
-        int index = -1;
+        int freeSlot = -1;
         for (int i = 0; i < PlayerProfile.current.inventory.Length; i++)
             if (PlayerProfile.current.inventory[i] == null)
             {
-                index = i;
+                freeSlot = i;
                 break;
             }
 
         var item = npc.inventory[curentItemIndex];
         // Ammo needs no free slot because it goes to the counters, but any other item needs an
         // empty inventory slot.
-        if (index < 0 && (item.ItemType!=InventoryItemType.Generic || !((GenericItem)item).IsAmmo))
+        if (freeSlot < 0 && (item.ItemType!=InventoryItemType.Generic || !((GenericItem)item).IsAmmo))
             return;
 
         // Checks fail before anything changes, so a failed buy leaves both inventories and the
@@ -183,7 +183,7 @@ public class TradeWindowScript : MonoBehaviour
         else if (item.ItemType == InventoryItemType.Generic && ((GenericItem)item).item == GenericItems.Rifle_Ammo)
             PlayerProfile.current.ammo_rifle = Mathf.Clamp(PlayerProfile.current.ammo_rifle + 20, 0, 250);
         else
-            PlayerProfile.current.inventory[index] = item;
+            PlayerProfile.current.inventory[freeSlot] = item;
         PlayerProfile.current.money -= price;
         window_details.SetActive(false);
         GuiScript.current.audio_click.Play();

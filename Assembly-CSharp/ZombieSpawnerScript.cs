@@ -27,41 +27,41 @@ public class ZombieSpawnerScript : MonoBehaviour
     private void spawnZombie()
     {
 
-        int type = Random.Range(0, 10);
+        int prefabIndex = Random.Range(0, 10);
         if (spawnerType == ZombieSpawnerTypes.Basic) //default spawners have minimum levels for the special types
         {
             // Each special branch below rolls its own 1-in-15 chance in order, so a later type is
             // only reached when every earlier roll misses.
             if (PlayerProfile.current.playerLevel < 2)
             {
-                type = Random.Range(0, 10); //only normal zombies - the special types are "hidden" for the 1st level
+                prefabIndex = Random.Range(0, 10); //only normal zombies - the special types are "hidden" for the 1st level
             }
             else if (Random.Range(0, 15) == 5 && PlayerProfile.current.playerLevel > 1)
             {
-                type = 10; //the Clown
+                prefabIndex = 10; //the Clown
             }
             else if (Random.Range(0, 15) == 5 && PlayerProfile.current.playerLevel > 4)
             {
-                type = 11; //the Athlete
+                prefabIndex = 11; //the Athlete
             }
             else if (Random.Range(0, 15) == 5 && PlayerProfile.current.playerLevel > 9)
             {
-                type = 12; //the Chainsaw
+                prefabIndex = 12; //the Chainsaw
             }
             else if (Random.Range(0, 15) == 5 && PlayerProfile.current.playerLevel > 14)
             {
-                type = 13; //the Pharao
+                prefabIndex = 13; //the Pharao
             }
         }
         else if (spawnerType == ZombieSpawnerTypes.Soldier) //soldier always spawns Russian zombies
         {
-            type = 14;
+            prefabIndex = 14;
         }
         else //special zombie spawner
         {
             // The integer upper bound is exclusive, giving 10 to 13, so the soldier prefab at 14
             // never comes from here.
-            type = Random.Range(10, 14); //only special types
+            prefabIndex = Random.Range(10, 14); //only special types
         }
         Vector3 offset = Vector3.zero;
         if (NetworkScript.current.networkEnabled)
@@ -91,7 +91,7 @@ public class ZombieSpawnerScript : MonoBehaviour
         }
         if (closeToPlayer == false && GameScript.currentLevelZombies.ContainsKey(getID()) == false) //not too close to player and not marked as spawned already
         {
-            GameObject zombieGO = Instantiate(Prefabs.current.zombies[type], transform.parent) as GameObject; //each zombie is child of the spawner's parent
+            GameObject zombieGO = Instantiate(Prefabs.current.zombies[prefabIndex], transform.parent); //each zombie is child of the spawner's parent
             zombieGO.transform.position = transform.position + offset;
             zombieGO.transform.rotation = Quaternion.Euler(0, Random.Range(0, 360), 0);
             ZombieScript zombie = zombieGO.GetComponent<ZombieScript>();
