@@ -148,8 +148,8 @@ public class LANMultiplayerScript : NetworkDiscovery {
         panel_lobby.SetActive(false);
         panel_client.SetActive(false);
 
-        Thread serverSocket = new Thread(() => serverThread());
-        serverSocket.Start();
+        Thread serverThread = new Thread(() => this.serverThread());
+        serverThread.Start();
     }
 
     public void StopMultiplayer() {
@@ -324,7 +324,7 @@ public class LANMultiplayerScript : NetworkDiscovery {
                 
                 writer.Flush();
 
-                for (int pI = 0; pI < 4; pI++) {
+                for (int pI = 0; pI < NetworkScript.MAXPLAYERS; pI++) {
                     if (pI != playerIndex) {
                         data = NetworkScript.current.playerData[pI];
                         writer.Write(data.enabled);
@@ -532,7 +532,7 @@ public class LANMultiplayerScript : NetworkDiscovery {
                     }
                 }
 
-                for (int i = 0; i < 4; i++) {
+                for (int i = 0; i < NetworkScript.MAXPLAYERS; i++) {
                     if (i != playerIndex) {
                         data = NetworkScript.current.playerData[i];
                         data.enabled = reader.ReadBoolean();

@@ -39,10 +39,10 @@ public class MapScript : MonoBehaviour {
 				int xx = cx + dx;
 				for (int dz = -1; dz <= 1; dz++) {
 					int yy = cz + dz;
-					if (xx >= 0 && xx < 100 && yy >= 0 && yy < 100) {
+					if (xx >= 0 && xx < ChunkedCityScript.SIZE && yy >= 0 && yy < ChunkedCityScript.SIZE) {
 						Chunk c = city.getChunk (xx, yy);
 						Image im = chunks [(dz + 1) * 3 + (dx + 1)];
-						im.sprite = chunkSprites [(int)c.chunkType];
+						im.sprite = chunkSprites [c.chunkType];
 						im.color = Color.white;
 						if (c.type == ChunkType.Church) {
 							im.sprite = chunkSprites [9];
@@ -54,22 +54,22 @@ public class MapScript : MonoBehaviour {
 							Object.Destroy (t.gameObject);
 
 						if (c.type == ChunkType.Default) {
-							if (c.fieldType1 == 5) {
+							if (c.fieldType1 == ChunkedCityScript.FIELD_SAFEHOUSE) {
 								Image im2 = Object.Instantiate (prefab_SafehouseMarker, im.transform).GetComponent<Image> ();
 								im2.rectTransform.anchorMin = new Vector2 (1f / 6f, 1f / 6f);
 								im2.rectTransform.anchorMax = im2.rectTransform.anchorMin;
 							}
-							if (c.fieldType2 == 5) {
+							if (c.fieldType2 == ChunkedCityScript.FIELD_SAFEHOUSE) {
 								Image im2 = Object.Instantiate (prefab_SafehouseMarker, im.transform).GetComponent<Image> ();
 								im2.rectTransform.anchorMin = new Vector2 (1f / 6f, 5f / 6f);
 								im2.rectTransform.anchorMax = im2.rectTransform.anchorMin;
 							}
-							if (c.fieldType3 == 5) {
+							if (c.fieldType3 == ChunkedCityScript.FIELD_SAFEHOUSE) {
 								Image im2 = Object.Instantiate (prefab_SafehouseMarker, im.transform).GetComponent<Image> ();
 								im2.rectTransform.anchorMin = new Vector2 (5f / 6f, 5f / 6f);
 								im2.rectTransform.anchorMax = im2.rectTransform.anchorMin;
 							}
-							if (c.fieldType4 == 5) {
+							if (c.fieldType4 == ChunkedCityScript.FIELD_SAFEHOUSE) {
 								Image im2 = Object.Instantiate (prefab_SafehouseMarker, im.transform).GetComponent<Image> ();
 								im2.rectTransform.anchorMin = new Vector2 (5f / 6f, 1f / 6f);
 								im2.rectTransform.anchorMax = im2.rectTransform.anchorMin;
@@ -91,12 +91,12 @@ public class MapScript : MonoBehaviour {
 
 		for (int i = 0; i < 5; i++) {
 			if (i < PlayerProfile.current.activeQuests.Count) {
-				Vector3 op = PlayerProfile.current.activeQuests [i].GetDestinationCityCoords ();
-				questmarker_far [i].anchorMin = new Vector2 (op.x / 6000f, op.z / 6000f);
+				Vector3 questPos = PlayerProfile.current.activeQuests [i].GetDestinationCityCoords ();
+				questmarker_far [i].anchorMin = new Vector2 (questPos.x / 6000f, questPos.z / 6000f);
 				questmarker_far [i].anchorMax = questmarker_far [i].anchorMin;
 				questmarker_far [i].gameObject.SetActive (true);
 
-				Vector2 cp = new Vector2 ((op.x - (float)(cx - 1) * 60) / 180f, (op.z - (float)(cz - 1) * 60) / 180f);
+				Vector2 cp = new Vector2 ((questPos.x - (cx - 1) * 60) / 180f, (questPos.z - (cz - 1) * 60) / 180f);
 				questmarker_near [i].anchorMin = cp;
 				questmarker_near [i].anchorMax = cp;
 				questmarker_near [i].gameObject.SetActive (cp.x >= 0 && cp.x <= 1 && cp.y >= 0 && cp.y <= 1);
@@ -110,8 +110,8 @@ public class MapScript : MonoBehaviour {
 		cx -= 1;
 		cz -= 1;
 
-		float px = (p.x - (float)cx * 60) / 180f;
-		float pz = (p.z - (float)cz * 60) / 180f;
+		float px = (p.x - cx * 60) / 180f;
+		float pz = (p.z - cz * 60) / 180f;
 		marker_Close.anchorMin = new Vector2 (px, pz);
 		marker_Close.anchorMax = new Vector2 (px, pz);
 		//far:
@@ -148,7 +148,7 @@ public class MapScript : MonoBehaviour {
 	}
 
 	static string getChunkNumberX(int x){
-		float xf = (float)x + (float)chars.Length;
+		float xf = x + chars.Length;
 		int c1 = (int)Mathf.Floor (xf / chars.Length);
 		int c2 = (int)Mathf.Clamp (xf - (c1 * chars.Length), 0, chars.Length - 1);
 		return "" + chars [c1] + chars [c2];

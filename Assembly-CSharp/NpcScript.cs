@@ -62,12 +62,12 @@ public class NpcScript : LootBoxScript {
 			int limit = weaponCount + Random.Range (3, 12);
 			for (int i = weaponCount; i < limit; i++)
 			{
-				var match = new GenericItem();
+				var stockItem = new GenericItem();
 				// The upper bound of Random.Range(int,int) is exclusive, so only item values 30,
 				// 31 and 32 are stocked here.
-				match.item = (GenericItems)Random.Range(30, 33);
+				stockItem.item = (GenericItems)Random.Range(30, 33);
 
-				inventory[i] = match;
+				inventory[i] = stockItem;
 			}
 		}
 		else if (npcType == NpcTypes.Trade)
@@ -77,10 +77,10 @@ public class NpcScript : LootBoxScript {
 			int limit = Random.Range(0, 24);
 			for (int i = 0; i < limit; i++)
 			{
-				var match = new GenericItem();
-				match.item = (GenericItems)Random.Range(0, 30);
+				var stockItem = new GenericItem();
+				stockItem.item = (GenericItems)Random.Range(0, 30);
 
-				inventory[i] = match;
+				inventory[i] = stockItem;
 			}
 		}
 		else if (npcType == NpcTypes.Medic)
@@ -89,21 +89,21 @@ public class NpcScript : LootBoxScript {
 			int limit = Random.Range(0, 24);
 			for (int i = 0; i < limit; i++)
 			{
-				var match = new GenericItem();
+				var stockItem = new GenericItem();
 				// Only item values 0 to 6 are stocked by a medic.
-				match.item = (GenericItems)Random.Range(0, 7);
+				stockItem.item = (GenericItems)Random.Range(0, 7);
 
-				inventory[i] = match;
+				inventory[i] = stockItem;
 			}
 		}
 		else if (npcType == NpcTypes.Quest)
 		{
 			Quest quest = null;
 			// If several active quests share this id, the last one in the list wins.
-			foreach (var m in PlayerProfile.current.activeQuests)
+			foreach (var activeQuest in PlayerProfile.current.activeQuests)
 			{
-				if (m.id == id)
-					quest = m;
+				if (activeQuest.id == id)
+					quest = activeQuest;
 			}
 
 			// Use Quest Data
@@ -201,20 +201,20 @@ public class NpcScript : LootBoxScript {
 		
 		if (npcType == NpcTypes.Weapons || npcType == NpcTypes.Trade || npcType == NpcTypes.Medic)
 		{
-			GuiScript.current.windows[3].GetComponent<TradeWindowScript>().ShowDialog(this);
+			GuiScript.current.windows[GuiScript.WINDOW_TRADE].GetComponent<TradeWindowScript>().ShowDialog(this);
 		}
 		else if (npcType == NpcTypes.Quest)
 		{
 			Quest quest = null;
-			foreach (var m in PlayerProfile.current.activeQuests)
+			foreach (var activeQuest in PlayerProfile.current.activeQuests)
 			{
-				if (m.id == id)
-					quest = m;
+				if (activeQuest.id == id)
+					quest = activeQuest;
 			}
 			
 			if (quest != null)
 			{
-				var wnd = GuiScript.current.windows[4].GetComponent<NpcDialogWindow>();
+				var wnd = GuiScript.current.windows[GuiScript.WINDOW_NPC].GetComponent<NpcDialogWindow>();
 
 				if (quest.id == 0)
 				{
@@ -261,17 +261,17 @@ public class NpcScript : LootBoxScript {
 			Debug.Log("Talking to: " + name);
 			
 			Quest quest = null;
-			foreach (var m in PlayerProfile.current.activeQuests)
+			foreach (var activeQuest in PlayerProfile.current.activeQuests)
 			{
-				if (m.id == id)
-					quest = m;
+				if (activeQuest.id == id)
+					quest = activeQuest;
 			}
 			
 			// A questStep above 0 means the target character has already been reached, so the
 			// quest giver now pays out.
 			if (quest != null && quest.questStep > 0)
 			{
-				var wnd = GuiScript.current.windows[4].GetComponent<NpcDialogWindow>();
+				var wnd = GuiScript.current.windows[GuiScript.WINDOW_NPC].GetComponent<NpcDialogWindow>();
 				wnd.ShowQuestDialog(name, Localizer.Quest_GenerateText_Completed(), delegate {
 					
 					// Done
@@ -290,7 +290,7 @@ public class NpcScript : LootBoxScript {
 			}
 			else
 			{
-				GuiScript.current.windows[4].GetComponent<NpcDialogWindow>().ShowDialog(this);
+				GuiScript.current.windows[GuiScript.WINDOW_NPC].GetComponent<NpcDialogWindow>().ShowDialog(this);
 			}
 		}
 	}

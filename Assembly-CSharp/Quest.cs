@@ -34,7 +34,7 @@ public class Quest
         quest.rewardWeapon = Weapon.generate(player.playerLevel);
         // The reward weapon's level requirement is capped at the player's level so the player can
         // always equip it.
-        quest.rewardWeapon.minLevel = UnityEngine.Mathf.Min(quest.rewardWeapon.minLevel, player.playerLevel);
+        quest.rewardWeapon.minLevel = Mathf.Min(quest.rewardWeapon.minLevel, player.playerLevel);
         quest.rewardMoney = player.playerLevel * 125;
 
         quest.ownerLevel = player.worldLevel;
@@ -105,8 +105,8 @@ public class Quest
         int posX = Mathf.FloorToInt(pos.x / 60);
         int posZ = Mathf.FloorToInt(pos.z / 60);
 
-        int cX = Mathf.Clamp(posX + UnityEngine.Random.Range(-5, 5), 0, 100);
-        int cZ = Mathf.Clamp(posZ + UnityEngine.Random.Range(-5, 5), 0, 100);
+        int cX = Mathf.Clamp(posX + UnityEngine.Random.Range(-5, 5), 0, ChunkedCityScript.SIZE);
+        int cZ = Mathf.Clamp(posZ + UnityEngine.Random.Range(-5, 5), 0, ChunkedCityScript.SIZE);
 
         Chunk chunk = citymap.getChunk(cX, cZ);
         int poiID = -1;
@@ -124,18 +124,18 @@ public class Quest
         {
             if (k < 10)
             {
-                cX = Mathf.Clamp(posX + UnityEngine.Random.Range(-5, 5), 0, 100);
-                cZ = Mathf.Clamp(posZ + UnityEngine.Random.Range(-5, 5), 0, 100);
+                cX = Mathf.Clamp(posX + UnityEngine.Random.Range(-5, 5), 0, ChunkedCityScript.SIZE);
+                cZ = Mathf.Clamp(posZ + UnityEngine.Random.Range(-5, 5), 0, ChunkedCityScript.SIZE);
             }
             else if (k < 20)
             {
-                cX = Mathf.Clamp(posX + UnityEngine.Random.Range(-15, 15), 0, 100);
-                cZ = Mathf.Clamp(posZ + UnityEngine.Random.Range(-15, 15), 0, 100);
+                cX = Mathf.Clamp(posX + UnityEngine.Random.Range(-15, 15), 0, ChunkedCityScript.SIZE);
+                cZ = Mathf.Clamp(posZ + UnityEngine.Random.Range(-15, 15), 0, ChunkedCityScript.SIZE);
             }
             else
             {
-                cX = Mathf.Clamp(posX + UnityEngine.Random.Range(-30, 30), 0, 100);
-                cZ = Mathf.Clamp(posZ + UnityEngine.Random.Range(-30, 30), 0, 100);
+                cX = Mathf.Clamp(posX + UnityEngine.Random.Range(-30, 30), 0, ChunkedCityScript.SIZE);
+                cZ = Mathf.Clamp(posZ + UnityEngine.Random.Range(-30, 30), 0, ChunkedCityScript.SIZE);
             }
 
             chunk = citymap.getChunk(cX, cZ);
@@ -152,30 +152,30 @@ public class Quest
     public string CreateDescription()
     {
         // Quests with id 0 show their stored story text unchanged.
-        if (this.id == 0)
-            return this.story;
+        if (id == 0)
+            return story;
 
         string result = string.Empty;
 
-        if (this.type == QuestType.FindItem)
+        if (type == QuestType.FindItem)
         {
-            result = Localizer.Quest_GenerateText_FindItem((GenericItems)this.questParameterInt);
+            result = Localizer.Quest_GenerateText_FindItem((GenericItems)questParameterInt);
         }
-        else if (this.type == QuestType.FindPerson)
+        else if (type == QuestType.FindPerson)
         {
-            result = Localizer.Quest_GenerateText_FindPerson(this.questParameterString);
+            result = Localizer.Quest_GenerateText_FindPerson(questParameterString);
         }
-        else if (this.type == QuestType.BringItem)
+        else if (type == QuestType.BringItem)
         {
-            result = Localizer.Quest_GenerateText_BringItem((GenericItems)this.questParameterInt);
+            result = Localizer.Quest_GenerateText_BringItem((GenericItems)questParameterInt);
         }
-        else if (this.type == QuestType.KillZombie)
+        else if (type == QuestType.KillZombie)
         {
-            result = Localizer.Quest_GenerateText_KillPerson(this.questParameterString);
+            result = Localizer.Quest_GenerateText_KillPerson(questParameterString);
         }
         else
         {
-            result = Localizer.Quest_GenerateText_FindItem((GenericItems)this.questParameterInt);
+            result = Localizer.Quest_GenerateText_FindItem((GenericItems)questParameterInt);
         }
 
         result += ("\n\n" + Localizer.label_reward + ":\n" + rewardWeapon.name + "\n" + rewardMoney.ToString() + "$");
@@ -185,7 +185,7 @@ public class Quest
 
     public string CreateInventoryDescription()
     {
-        if (this.id == 0)
+        if (id == 0)
             return Localizer.label_destination + ": " + GetDestinationAddress() + "\n\n" + story;
 
         return Localizer.label_destination + ": " + GetDestinationAddress() + "\n\n" + Localizer.label_reward + ":\n" + rewardWeapon.name + "\n" + rewardMoney.ToString() + "$";
@@ -215,9 +215,7 @@ public class Quest
 
         SubLevel destLevel = GetDestinationLevel();
         
-        string address = MapScript.GetChunkAddress(destLevel.cX, destLevel.cZ);
-
-        return address;
+        return MapScript.GetChunkAddress(destLevel.cX, destLevel.cZ);
     }
 
     public Vector3 GetDestinationCityCoords()
@@ -234,7 +232,7 @@ public class Quest
         Vector3 subLevelPos = new Vector3(level.cX * 60 + 30, 0, level.cZ * 60 + 30);
 
         Vector3 posOffset = new Vector3(-20f, 0, -20f);
-        posOffset = Matrix4x4.Rotate(Quaternion.Euler(0, (float)(90 * level.cF), 0)).MultiplyPoint(posOffset);
+        posOffset = Matrix4x4.Rotate(Quaternion.Euler(0, 90 * level.cF, 0)).MultiplyPoint(posOffset);
 
         subLevelPos.x += posOffset.x;
         subLevelPos.z += posOffset.z;

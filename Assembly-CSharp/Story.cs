@@ -22,7 +22,7 @@ public class Story : MonoBehaviour
 	/// <summary>
 	/// Chunks where soldiers are always placed. (25, 30) and (25, 76) are the search centres for
 	/// Dr. Hansen and Agent K. The other nine cells form the 3 by 3 block around (85, 25), which is
-	/// the centre used for Agent A in steps 23 to 27.
+	/// the centre used for Agent A in steps 23, 24, 26 and 27.
 	/// </summary>
 	public static IntVec2[] ChunksWithSoldiers = new IntVec2[]
 	{
@@ -129,10 +129,7 @@ public class Story : MonoBehaviour
 		// The whole campaign lives on the single quest with id 0. First throws
 		// InvalidOperationException if that quest is not in the active list, for example once step
 		// 27 has removed it.
-		Quest quest = Enumerable.First( Enumerable.Where( PlayerProfile.current.activeQuests, ( Key =>
-		{
-			return Key.id == 0;
-		} ) ) );
+		Quest quest = PlayerProfile.current.activeQuests.Where( q => q.id == 0 ).First();
 		
 		// Steps without an entry in questSetups would still advance but keep the previous goal.
 		// Keys 1..27 are all present, so each step gets a setup.
@@ -144,7 +141,7 @@ public class Story : MonoBehaviour
 		
 		// True once the story reaches the highest key, which is 27. Step 27 has already removed
 		// the quest from the profile and saved it by then.
-		return ( quest.storyStep == Enumerable.Max( questSetups.Keys ) );
+		return ( quest.storyStep == questSetups.Keys.Max() );
 	}
 	
 	/// <summary>
@@ -166,7 +163,7 @@ public class Story : MonoBehaviour
 			quest.story = "Get to the nearest Safe Room";
 		}
 		
-		setQuest_FindPerson( quest, 5, 50, 50,
+		setQuest_FindPerson( quest, ChunkedCityScript.FIELD_SAFEHOUSE, 50, 50,
 		               CharacterGender.Male, NAME_PROF_SMITH );
 		// The opening quest's owner level is the shelter it points to.
 		quest.ownerLevel = quest.targetLevel;
@@ -185,7 +182,7 @@ public class Story : MonoBehaviour
 			quest.story = "Hello, I'm Professor Smith. I need you to help me find a solution to this plague. Please go to my apartment and get my notes.";
 		}
 		
-		setQuest_FindItem( quest, 1, 50, 50 );
+		setQuest_FindItem( quest, ChunkedCityScript.FIELD_APPARTMENTS, 50, 50 );
 	}
 
 	public void SetupQuest_02( Quest quest )
@@ -201,7 +198,7 @@ public class Story : MonoBehaviour
 			quest.story = "Get back to Professor Smith.";
 		}
 		
-		setQuest_FindPerson( quest, 5, 50, 50,
+		setQuest_FindPerson( quest, ChunkedCityScript.FIELD_SAFEHOUSE, 50, 50,
 		               CharacterGender.Male, NAME_PROF_SMITH );
 	}
 
@@ -218,7 +215,7 @@ public class Story : MonoBehaviour
 			quest.story = "Very well, thank you. You need to take these notes to my friend Dr. Lenard, he knows about epidemics. He's not far from here.";
 		}
 		
-		setQuest_FindPerson( quest, 5, 55, 55,
+		setQuest_FindPerson( quest, ChunkedCityScript.FIELD_SAFEHOUSE, 55, 55,
 		               CharacterGender.Male, NAME_DR_LENARD );
 	}
 
@@ -235,7 +232,7 @@ public class Story : MonoBehaviour
 			quest.story = "Hello. I'm James Lenard. From my point of view, this disease is spread through the blood. Why don't you get my doctor's kit out of my apartment, please? I'll get something from the lab. I'll meet you at Professor Smith's.";
 		}
 		
-		setQuest_FindItem( quest, 1, 55, 55 );
+		setQuest_FindItem( quest, ChunkedCityScript.FIELD_APPARTMENTS, 55, 55 );
 	}
 
 	public void SetupQuest_05( Quest quest )
@@ -251,7 +248,7 @@ public class Story : MonoBehaviour
 			quest.story = "Meet with Professor Smith and Dr. Lenard.";
 		}
 		
-		setQuest_FindPerson( quest, 5, 50, 50,
+		setQuest_FindPerson( quest, ChunkedCityScript.FIELD_SAFEHOUSE, 50, 50,
 		               CharacterGender.Male, NAME_PROF_SMITH );
 	}
 
@@ -268,7 +265,7 @@ public class Story : MonoBehaviour
 			quest.story = "Hello, good to see you. Dr. Lenard hasn't shown up yet. Hope nothing bad happened  to him. Would you please go and look for him? (Flashlight required!)";
 		}
 		
-		setQuest_FindPerson( quest, 6, 53, 52,
+		setQuest_FindPerson( quest, ChunkedCityScript.FIELD_SUBWAY, 53, 52,
 		               CharacterGender.Male, NAME_DR_LENARD );
 	}
 
@@ -285,7 +282,7 @@ public class Story : MonoBehaviour
 			quest.story = "You are my savior. They cut me off. I pulled sample tubes from the lab. Take them to Professor Smith. He'll tell you what to do. I'm going back.";
 		}
 		
-		setQuest_FindPerson( quest, 5, 50, 50,
+		setQuest_FindPerson( quest, ChunkedCityScript.FIELD_SAFEHOUSE, 50, 50,
 		               CharacterGender.Male, NAME_PROF_SMITH );
 	}
 
@@ -302,7 +299,7 @@ public class Story : MonoBehaviour
 			quest.story = "Well done. Now we should take some samples. Unfortunately, the best choice is fresh material. So of 'living' body tissue. I'll wait here and study my notes.";
 		}
 		
-		setQuest_KillZombie( quest, 6, 49, 50, CharacterGender.Male );
+		setQuest_KillZombie( quest, ChunkedCityScript.FIELD_SUBWAY, 49, 50, CharacterGender.Male );
 	}
 
 	public void SetupQuest_09( Quest quest )
@@ -318,7 +315,7 @@ public class Story : MonoBehaviour
 			quest.story = "Take the body tissue samples to Professor Smith.";
 		}
 		
-		setQuest_FindPerson( quest, 5, 50, 50,
+		setQuest_FindPerson( quest, ChunkedCityScript.FIELD_SAFEHOUSE, 50, 50,
 		               CharacterGender.Male, NAME_PROF_SMITH );
 	}
 
@@ -335,7 +332,7 @@ public class Story : MonoBehaviour
 			quest.story = "Excellent. I need a little time to analyze the samples. In the meantime, help the people here. When you're done, come back to me.";
 		}
 		
-		setQuest_FindPerson( quest, 5, 50, 50,
+		setQuest_FindPerson( quest, ChunkedCityScript.FIELD_SAFEHOUSE, 50, 50,
 		               CharacterGender.Male, NAME_PROF_SMITH );
 	}
 
@@ -352,7 +349,7 @@ public class Story : MonoBehaviour
 			quest.story = "I finished examining the samples. I've never seen anything like that. We need to examine this in a special lab. Find Dr. Hansen. It's a long way, but he can help us.";
 		}
 		
-		setQuest_FindPerson( quest, 5, 25, 30,
+		setQuest_FindPerson( quest, ChunkedCityScript.FIELD_SAFEHOUSE, 25, 30,
 		               CharacterGender.Male, NAME_DR_HANSEN );
 	}
 
@@ -369,7 +366,7 @@ public class Story : MonoBehaviour
 			quest.story = "Hello, I'm Doctor Hansen. That's really interesting. I can get you into the lab, but first you have to check on my wife. We live right around the corner.";
 		}
 		
-		setQuest_FindPerson( quest, 1, 25, 28,
+		setQuest_FindPerson( quest, ChunkedCityScript.FIELD_APPARTMENTS, 25, 28,
 		               CharacterGender.Female, NAME_MRS_HANSEN );
 	}
 
@@ -386,7 +383,7 @@ public class Story : MonoBehaviour
 			quest.story = "Thank you very much for the rescue. So you're trying to find a solution to this mess out there? Good luck, then!";
 		}
 		
-		setQuest_FindPerson( quest, 5, 25, 28,
+		setQuest_FindPerson( quest, ChunkedCityScript.FIELD_SAFEHOUSE, 25, 28,
 		               CharacterGender.Male, NAME_DR_HANSEN );
 	}
 
@@ -403,7 +400,7 @@ public class Story : MonoBehaviour
 			quest.story = "Good to know my wife's still alive! I can't leave, this would be suicide. Besides, I left my key card at home. Face it, we're lost!";
 		}
 		
-		setQuest_FindPerson( quest, 1, 25, 28,
+		setQuest_FindPerson( quest, ChunkedCityScript.FIELD_APPARTMENTS, 25, 28,
 		               CharacterGender.Female, NAME_MRS_HANSEN );
 	}
 
@@ -420,7 +417,7 @@ public class Story : MonoBehaviour
 			quest.story = "They've made it back in here again... Thank you very much. My husband is a terrible coward! Here's the key card for the lab. I'll explain how to get there.";
 		}
 		
-		setQuest_FindPerson( quest, 5, 15, 76,
+		setQuest_FindPerson( quest, ChunkedCityScript.FIELD_SAFEHOUSE, 15, 76,
 		               CharacterGender.Male, NAME_PROF_SMITH );
 	}
 
@@ -437,7 +434,7 @@ public class Story : MonoBehaviour
 			quest.story = "I still can't believe I made it here by myself. I'll be taking over the testing of the samples in the lab. Have you met any soldiers on the way? They're shooting at anything and everyone! You should try to figure out what's behind this.";
 		}
 		
-		setQuest_FindPerson( quest, 5, 25, 76,
+		setQuest_FindPerson( quest, ChunkedCityScript.FIELD_SAFEHOUSE, 25, 76,
 		               CharacterGender.Male, NAME_AGENT_K );
 	}
 
@@ -454,7 +451,7 @@ public class Story : MonoBehaviour
 			quest.story = "Another pompous asshole who thinks he can save the world! First of all, help the people here. Maybe I'll tell you what you want to know.";
 		}
 		
-		setQuest_FindPerson( quest, 5, 25, 76,
+		setQuest_FindPerson( quest, ChunkedCityScript.FIELD_SAFEHOUSE, 25, 76,
 		               CharacterGender.Male, NAME_AGENT_K );
 	}
 
@@ -471,7 +468,7 @@ public class Story : MonoBehaviour
 			quest.story = "You just won't give up, huh? Suit yourself! They've quarantined the whole city. Within the city borders, everything is to be 'decontaminated', since no medical solution is known so far and the risk is otherwise too high. I'm here to monitor the action.";
 		}
 		
-		setQuest_FindPerson( quest, 5, 15, 76,
+		setQuest_FindPerson( quest, ChunkedCityScript.FIELD_SAFEHOUSE, 15, 76,
 		               CharacterGender.Male, NAME_PROF_SMITH );
 	}
 	
@@ -491,7 +488,7 @@ public class Story : MonoBehaviour
 			quest.story = "Hello " + PlayerProfile.current.name + ". That's terrible! I'm on the verge of making a cure. All I need is more tissue samples from infected people.";
 		}
 		
-		setQuest_KillZombie( quest, 6, 15, 76, CharacterGender.Male );
+		setQuest_KillZombie( quest, ChunkedCityScript.FIELD_SUBWAY, 15, 76, CharacterGender.Male );
 	}
 
 	public void SetupQuest_20( Quest quest )
@@ -507,7 +504,7 @@ public class Story : MonoBehaviour
 			quest.story = "Take the samples to Professor Smith!";
 		}
 		
-		setQuest_FindPerson( quest, 5, 15, 76,
+		setQuest_FindPerson( quest, ChunkedCityScript.FIELD_SAFEHOUSE, 15, 76,
 		               CharacterGender.Male, NAME_PROF_SMITH );
 	}
 
@@ -524,7 +521,7 @@ public class Story : MonoBehaviour
 			quest.story = "Excellent. Now you should try to convince Agent K. to stop the killing! A more peaceful solution is within our grasp.";
 		}
 		
-		setQuest_FindPerson( quest, 5, 25, 74,
+		setQuest_FindPerson( quest, ChunkedCityScript.FIELD_SAFEHOUSE, 25, 74,
 		               CharacterGender.Male, NAME_AGENT_K );
 	}
 
@@ -541,7 +538,7 @@ public class Story : MonoBehaviour
 			quest.story = "A cure, huh?! You expect me to believe that? But if that's true.... Then.... That would be... Maybe you can convince my supervisor if you get him the cure. Agent A is on the other side of town.";
 		}
 		
-		setQuest_FindPerson( quest, 5, 15, 76,
+		setQuest_FindPerson( quest, ChunkedCityScript.FIELD_SAFEHOUSE, 15, 76,
 		               CharacterGender.Male, NAME_PROF_SMITH );
 	}
 	
@@ -558,7 +555,7 @@ public class Story : MonoBehaviour
 			quest.story = "I did it! I did it! It's unbelievable! We've already tried it. Here, take a vial of this. Let's hope these agents can make sense of this.";
 		}
 		
-		setQuest_FindPerson( quest, 5, 85, 25,
+		setQuest_FindPerson( quest, ChunkedCityScript.FIELD_SAFEHOUSE, 85, 25,
 		               CharacterGender.Male, NAME_AGENT_A );
 	}
 
@@ -575,7 +572,7 @@ public class Story : MonoBehaviour
 			quest.story = "Hallo " + PlayerProfile.current.name + ". Agent K has already announced your arrival. I can't believe what you did. We have to get out of town. Check this place out while I take a closer look at the cure.";
 		}
 		
-		setQuest_FindPerson( quest, 5, 85, 25,
+		setQuest_FindPerson( quest, ChunkedCityScript.FIELD_SAFEHOUSE, 85, 25,
 		               CharacterGender.Male, NAME_AGENT_A );
 	}
 	
@@ -614,7 +611,7 @@ public class Story : MonoBehaviour
 			quest.story = "Take the transponder to Agent A.!";
 		}
 		
-		setQuest_FindPerson( quest, 5, 85, 25,
+		setQuest_FindPerson( quest, ChunkedCityScript.FIELD_SAFEHOUSE, 85, 25,
 		               CharacterGender.Male, NAME_AGENT_A );
 	}
 	
@@ -631,7 +628,7 @@ public class Story : MonoBehaviour
 			quest.story = "I can't believe you did that. I'll call us a helicopter, then we can organize the liberation of the city from outside.\nWe've made it!";
 		}
 		
-		setQuest_FindPerson( quest, 5, 85, 25,
+		setQuest_FindPerson( quest, ChunkedCityScript.FIELD_SAFEHOUSE, 85, 25,
 		               CharacterGender.Male, NAME_AGENT_A );
 		
 		// The final step removes the story quest and saves at once. After this, NextQuest can no
@@ -750,10 +747,10 @@ public class Story : MonoBehaviour
 	/// Each setter resets questStep to 0 so progress from the previous step does not carry over.
 	/// The gender is stored as an int in questParameterInt.
 	/// </summary>
-	private void setQuest_FindPerson( Quest quest, int levelType, int chunkX, int chunkY, CharacterGender gender, string personName )
+	private void setQuest_FindPerson( Quest quest, int fieldType, int chunkX, int chunkY, CharacterGender gender, string personName )
 	{
 		quest.questStep = 0;
-		quest.targetLevel = findClosestLevel( levelType, chunkX, chunkY );
+		quest.targetLevel = findClosestLevel( fieldType, chunkX, chunkY );
 		quest.type = QuestType.FindPerson;
 		quest.questParameterInt = (int)gender;
 		quest.questParameterString = personName;
@@ -763,10 +760,10 @@ public class Story : MonoBehaviour
 	/// An item quest clears the person fields so SetupCharacter does not match a story name left
 	/// over from the step before.
 	/// </summary>
-	private void setQuest_FindItem( Quest quest, int levelType, int chunkX, int chunkY )
+	private void setQuest_FindItem( Quest quest, int fieldType, int chunkX, int chunkY )
 	{
 		quest.questStep = 0;
-		quest.targetLevel = findClosestLevel( levelType, chunkX, chunkY );
+		quest.targetLevel = findClosestLevel( fieldType, chunkX, chunkY );
 		quest.type = QuestType.FindItem;
 		quest.questParameterInt = 0;
 		quest.questParameterString = string.Empty;
@@ -776,10 +773,10 @@ public class Story : MonoBehaviour
 	/// The name is cleared so zombies spawned for this quest get a random look, while the gender
 	/// still comes from questParameterInt.
 	/// </summary>
-	private void setQuest_KillZombie( Quest quest, int levelType, int chunkX, int chunkY, CharacterGender gender )
+	private void setQuest_KillZombie( Quest quest, int fieldType, int chunkX, int chunkY, CharacterGender gender )
 	{
 		quest.questStep = 0;
-		quest.targetLevel = findClosestLevel( levelType, chunkX, chunkY );
+		quest.targetLevel = findClosestLevel( fieldType, chunkX, chunkY );
 		quest.type = QuestType.KillZombie;
 		quest.questParameterInt = (int)gender;
 		quest.questParameterString = string.Empty;
@@ -800,69 +797,68 @@ public class Story : MonoBehaviour
 		ccs.initChunks();
 		
 		Chunk chunk = ccs.getChunk( chunkX, chunkY );
-		int levelBase = chunk.GetFieldIDByType( fieldType );
+		int fieldID = chunk.GetFieldIDByType( fieldType );
 		
-		int newLevelBase = 1;
-		// newLevelBase is the ring radius, not a level ID. It starts at 1 because the centre chunk
-		// was already checked above.
-		while( levelBase < 0 )
+		int radius = 1;
+		// The ring radius starts at 1 because the centre chunk was already checked above.
+		while( fieldID < 0 )
 		{
 			// Top and bottom rows of the ring, corners included. Each break only leaves this for
 			// loop, so the check after it is what skips the side columns.
-			for( int xPos = chunkX - newLevelBase; xPos <= chunkX + newLevelBase; xPos++ )
+			for( int xPos = chunkX - radius; xPos <= chunkX + radius; xPos++ )
 			{
-				int yPos = chunkY - newLevelBase;
+				int yPos = chunkY - radius;
 				// The city grid is 100 by 100 chunks. Ring cells outside it are skipped, so rings
 				// near an edge are searched only partly.
-				if( xPos >= 0 && xPos < 100 && yPos >= 0 && yPos < 100 )
+				if( xPos >= 0 && xPos < ChunkedCityScript.SIZE && yPos >= 0 && yPos < ChunkedCityScript.SIZE )
 				{
 					chunk = ccs.getChunk( xPos, yPos );
-					levelBase = chunk.GetFieldIDByType( fieldType );
-					if( levelBase >= 0 )
+					fieldID = chunk.GetFieldIDByType( fieldType );
+					if( fieldID >= 0 )
 						break;
 				}
 
-				yPos = chunkY + newLevelBase;
-				if( xPos >= 0 && xPos < 100 && yPos >= 0 && yPos < 100 )
+				yPos = chunkY + radius;
+				if( xPos >= 0 && xPos < ChunkedCityScript.SIZE && yPos >= 0 && yPos < ChunkedCityScript.SIZE )
 				{
 					chunk = ccs.getChunk( xPos, yPos );
-					levelBase = chunk.GetFieldIDByType( fieldType );
-					if( levelBase >= 0 )
+					fieldID = chunk.GetFieldIDByType( fieldType );
+					if( fieldID >= 0 )
 						break;
 				}
 			}
-			if( levelBase >= 0 )
+			if( fieldID >= 0 )
 				break;
 			
 			// Left and right columns without the corners, which the row pass already covered. For
 			// radius 1 this is the single row y = chunkY.
-			for( int yPos = chunkY - newLevelBase + 1; yPos < chunkY + newLevelBase; yPos++ )
+			for( int yPos = chunkY - radius + 1; yPos < chunkY + radius; yPos++ )
 			{
-				int xPos = chunkX - newLevelBase;
-				if( xPos >= 0 && xPos < 100 && yPos >= 0 && yPos < 100 )
+				int xPos = chunkX - radius;
+				if( xPos >= 0 && xPos < ChunkedCityScript.SIZE && yPos >= 0 && yPos < ChunkedCityScript.SIZE )
 				{
 					chunk = ccs.getChunk( xPos, yPos );
-					levelBase = chunk.GetFieldIDByType( fieldType );
-					if( levelBase >= 0 )
+					fieldID = chunk.GetFieldIDByType( fieldType );
+					if( fieldID >= 0 )
 						break;
 				}
 
-				xPos = chunkX + newLevelBase;
-				if( xPos >= 0 && xPos < 100 && yPos >= 0 && yPos < 100 )
+				xPos = chunkX + radius;
+				if( xPos >= 0 && xPos < ChunkedCityScript.SIZE && yPos >= 0 && yPos < ChunkedCityScript.SIZE )
 				{
 					chunk = ccs.getChunk( xPos, yPos );
-					levelBase = chunk.GetFieldIDByType( fieldType );
-					if( levelBase >= 0 )
+					fieldID = chunk.GetFieldIDByType( fieldType );
+					if( fieldID >= 0 )
 						break;
 				}
 			}
 			
 			// Grows the radius even after a hit in the column pass. The while condition then ends
 			// the loop, so the grown radius is never used.
-			newLevelBase += 1;
+			radius += 1;
 		}
 		
-		return levelBase;
+		return fieldID;
 	}
 	
 	private void setupReward( Quest quest )
