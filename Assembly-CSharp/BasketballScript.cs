@@ -11,7 +11,7 @@ public class BasketballScript : MonoBehaviour {
 	{
 		damage = balldamage;
 		target = targetPlayer;
-		this.transform.position = ballpos;
+		transform.position = ballpos;
 		// Aims at one unit above the target's position; the direction is fixed here and never
 		// re-aimed.
 		direction = Vector3.Normalize (target.getPosition () + Vector3.up - ballpos);
@@ -22,13 +22,13 @@ public class BasketballScript : MonoBehaviour {
 
 		// At 15 units per second the ball travels at most about 15 units before expiring.
 		if (age > 1f) {
-			Destroy (this.gameObject);
+			Destroy (gameObject);
 		} else {
 			transform.position += direction * Time.deltaTime * 15f;
 			if (target != null) {
 				if (Vector3.Distance (target.getPosition () + Vector3.up, transform.position) < 1f) {
 					target.hit (damage, false);
-					Destroy (this.gameObject);
+					Destroy (gameObject);
 				}
 			}
 		}

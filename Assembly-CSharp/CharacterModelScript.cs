@@ -88,7 +88,7 @@ public class CharacterModelScript : MonoBehaviour {
 			}
 
 			if(weaponIndex>=0){
-				currentWeapon = (GameObject)Instantiate(weaponPrefabs[weaponIndex],gender==CharacterGender.Male?weaponSlot_Male:weaponSlot_Female);
+				currentWeapon = Instantiate(weaponPrefabs[weaponIndex],gender==CharacterGender.Male?weaponSlot_Male:weaponSlot_Female);
 				currentWeapon.transform.localRotation = Quaternion.identity;
 			}
 

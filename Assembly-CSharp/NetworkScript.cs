@@ -141,7 +141,7 @@ public class NetworkScript : MonoBehaviour {
 
 									//spawn zombie
 									var prefabIndex = ZombieSpawnerScript.GetPrefabIndexByType ((ZombieTypes)data.zombieType);
-									var zgo = (GameObject)Instantiate (Prefabs.current.zombies [prefabIndex], GameScript.current.getCurrentLevel ().transform);
+									var zgo = Instantiate (Prefabs.current.zombies [prefabIndex], GameScript.current.getCurrentLevel ().transform);
 									zgo.transform.position = transform.position;
 									zgo.transform.rotation = Quaternion.Euler (0, Random.Range (0, 360), 0);
 									zs = zgo.GetComponent<ZombieScript> ();

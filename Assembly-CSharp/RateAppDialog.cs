@@ -55,7 +55,7 @@ public class RateAppDialog : MonoBehaviour {
 
 	public void showDialog(){
 		// Moving to the last sibling draws the dialog above the other children of its parent.
-		this.transform.SetSiblingIndex(this.transform.parent.childCount-1);
+		transform.SetSiblingIndex(transform.parent.childCount-1);
 		panelRate.SetActive(false);
 		panelMail.SetActive(false);
 		panelQuestion.SetActive(true);

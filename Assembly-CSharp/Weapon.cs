@@ -117,10 +117,9 @@ public class Weapon : InventoryItemBase
     {
         float maxUpgrDamage = maxDamage * (1f + upgradeLevel * 0.1f);
 
-        // The float Range overload returns a value between minDamage and the truncated upgraded
-        // maximum; each upgrade adds 10% to the maximum.
-        float damage = UnityEngine.Random.Range(minDamage, (int)(maxUpgrDamage + 1f));
-        return damage;
+        // The int Range overload excludes its maximum, so the +1 lets the truncated upgraded maximum
+        // come up; each upgrade adds 10% to the maximum.
+        return UnityEngine.Random.Range(minDamage, (int)(maxUpgrDamage + 1f));
     }
 
     public float GetChance_Critical()

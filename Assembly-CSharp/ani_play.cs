@@ -17,15 +17,15 @@ public class ani_play : MonoBehaviour
 	{
 		// GetKey is true on every frame the key is held, so CrossFade is called again each frame
 		// until release.
-		if (UnityEngine.Input.GetKey ("1")) {
+		if (Input.GetKey ("1")) {
 			for (int i = 0; i < monsters.Length; i++) monsters [i].GetComponent<Animation> ().CrossFade ("idle");
 		}
 
-		if (UnityEngine.Input.GetKey ("2")) {
+		if (Input.GetKey ("2")) {
 			for (int i = 0; i < monsters.Length; i++) monsters [i].GetComponent<Animation> ().CrossFade ("walk");
 		}
 
-		if (UnityEngine.Input.GetKey ("3")) {
+		if (Input.GetKey ("3")) {
 			for (int i = 0; i < monsters.Length; i++) monsters [i].GetComponent<Animation> ().CrossFade ("attack");
 		}
 	}
