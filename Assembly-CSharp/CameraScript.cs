@@ -46,7 +46,7 @@ public class CameraScript : MonoBehaviour {
 
 			gridPos.y = 7;
 
-			// Covers deltaTime of the remaining gap each frame, easing in.
+			// Covers deltaTime of the remaining gap each frame, slowing as it nears the goal.
 			transform.position += (gridPos-transform.position)*Time.deltaTime;
 			transform.LookAt(PlayerScript.current.transform.position + Vector3.up, Vector3.up);
 		}

@@ -126,7 +126,7 @@ public class GameScript : MonoBehaviour
         if (PlayerProfile.current.safeHouse > 0) {
             LevelGateScript.changeLevel(PlayerProfile.current.safeHouse);
         } else {
-            // Middle of chunk (49, 49) on the city grid.
+            // In chunk (49, 49) of the city grid, in the middle of its width.
             PlayerProfile.current.cityPosition = new Vector3(49 * 60 + 30, 0, 49 * 60 + 10);
             PlayerProfile.current.worldLevel = -1;
             LevelGateScript.changeLevel(0);
