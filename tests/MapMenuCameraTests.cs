@@ -4,8 +4,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>GameScene as the host builds it: the map, the pause menu, the screenshot key
-///, the camera and the debug panel.</summary>
+/// <summary>GameScene as the host builds it: the map, the pause menu, the screenshot key, the
+/// camera and the debug panel.</summary>
 public class MapMenuCameraTests
 {
     /// <summary>A first start, past the "Find shelter!" alert (it pauses the game) and before the daily
